@@ -118,9 +118,10 @@ public class Actor
     public IEnumerator StartAI()
     {
         Game matchData = Singleton<Game>.Instance;
+        selectionPool.Clear();
 
         Cue cue = Singleton<Cue>.Instance;
-        List<Ball> balls = Singleton<Ball>.Instance.balls;
+        List<Ball> balls = matchData.balls;
 
         // Heights are flattened to y = 0, so all the geometry below works in the XZ plane.
         Vector3 whiteBallPosition = new Vector3(balls[0].position.x, 0.0f, balls[0].position.z);
@@ -484,9 +485,21 @@ public class Actor
             // Pauses 2 to 4 seconds before scoring the next hole.
             yield return new WaitForSeconds(Random.Range(2.0f, 4.0f));
         }
-        // Throws when no candidate was queued, because SelectBestShot reads element 0.
+        // With no candidate queued, shoot straight at the nearest of this actor's own balls.
+        if (selectionPool.Count == 0)
+        {
+            int nearest = 0;
+            for (int k = 1; k < 16; k++)
+            {
+                bool isOwn = System.Convert.ToInt32(balls[k].dedicatedForActor) == this.id || balls[k].dedicatedForActor == DedicatedForActor.Both;
+                if (balls[k].isActive && isOwn && (nearest == 0 || Vector3.Distance(balls[k].position, balls[0].position) < Vector3.Distance(balls[nearest].position, balls[0].position)))
+                    nearest = k;
+            }
+            vecWhiteToTarget = new Vector3(balls[nearest].position.x, 0.0f, balls[nearest].position.z) - whiteBallPosition;
+            this.selectionPool.Add(new Selection((vecWhiteToTarget * Constants.Table.ballMass), nearest, 0, 0.0f, AIAlgorithms.DirectShot));
+        }
         Selection x1 = SelectBestShot();
-        Singleton<Ball>.Instance.balls[x1.Ball].SelectNewPosition(0, 0.20f);
+        balls[x1.Ball].SelectNewPosition(0, 0.20f);
         cue.SetVelocity(x1.Velocity);
     }
 

@@ -33,4 +33,14 @@ public class Ball : MonoBehaviour {
         curve = Vector3.zero;
         slideDistance = 0.0f;
     }
+
+    /// <summary>
+    /// Marks this ball as the one chosen for the next shot: the selected ball arrow is shown at
+    /// it, moved by x along the table and y up.
+    /// </summary>
+    public void SelectNewPosition(int x, float y)
+    {
+        Singleton<SelectedBallArrow>.Instance.position = position + new Vector3(x, y, 0.0f);
+        Singleton<SelectedBallArrow>.Instance.SetActive(true);
+    }
 }

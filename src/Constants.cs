@@ -153,6 +153,14 @@ public class Constants
         public const float footPosition = boundsMinX / 2.0f;
         public const float ballDistanceDelta = 0.001f;
         public const float ballVisibilityHeight = 1.0f;
+        public const float ballMass = 0.17f;
+        public static GameVars.Table table = GameVars.Table.Pool4;
+
+        public static class Positions
+        {
+            public const float xPositionStart = headPosition;
+            public const float height = tableSurface + Ball.meshRadius;
+        }
 
         /// <summary>
         /// This resolves to Constants.Ball, so the rack row spacing is r*3/sqrt(3) = r*sqrt(3),

@@ -214,4 +214,18 @@ public class Cue : Singleton<Cue> {
 	public Vector3 GetShotDirection() {
 		return Vector3.Normalize(transform.rotation * Vector3.back);
 	}
+	
+	//the cue goes from power back to the ball and shots as it gets there
+	public void Shot(Vector3 direction, Vector2 adjustment, float power, float duration) {
+		cueShotAnimation.invokeWhenFinished = () => Singleton<Game>.Instance.ShotBall(direction, adjustment, power);
+		cueShotAnimation.Start(duration, power, 1, LoopPass.OnceReverse, Interpolation.Squared);
+	}
+	
+	//computer's shot along velocity, its lenght is the power (but never softer than a player's softest)
+	public void SetVelocity(Vector3 velocity) {
+		Vector3 direction = Vector3.Normalize(new Vector3(velocity.x, 0, velocity.z));
+		SetActive(true);
+		SetPositionCustom(new Vector3(direction.x, -UnityEngine.Random.Range(Constants.AI.cueElevationMin, Constants.AI.cueElevationMax), direction.z));
+		Shot(direction, Vector2.zero, Mathf.Max(velocity.magnitude, Constants.Controller.minimumShotPower + Constants.Controller.shotPowerIncrease), Constants.AI.cueAnimationTime);
+	}
 }

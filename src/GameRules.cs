@@ -172,7 +172,7 @@ public class GameRules {
         GameMenu gameMenu = Singleton<GameMenu>.Instance;
 
         // The game has just begun, choose who starts
-        if (game.gameState == GameState.NotStarted) {
+        if (game.gameState == GameState.Beginning) {
             // Every ball starts as playable by both, apart from the cue ball 0 and the black 8,
             // which belong to nobody until groups are set.
             game.SetRandomActivePlayer();

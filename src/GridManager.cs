@@ -268,6 +268,7 @@ public class GridManager : Singleton<GridManager>
 		Singleton<AchievementsMenu>.Instance.UpdateWindowSizeChanged(screenOrientation);
 		Singleton<ProfilesMenu>.Instance.UpdateWindowSizeChanged(screenOrientation);
 		Singleton<LevelMenu>.Instance.UpdateWindowSizeChanged(screenOrientation);
+		Singleton<CreditsMenu>.Instance.UpdateWindowSizeChanged(screenOrientation);
 		Singleton<SettingsMenu>.Instance.UpdateWindowSizeChanged(screenOrientation);
 		Singleton<CashMenu>.Instance.UpdateWindowSizeChanged(screenOrientation);
 		Singleton<TournamentSelectMenu>.Instance.UpdateWindowSizeChanged(screenOrientation);

@@ -272,7 +272,10 @@ public class Interface : Singleton<Interface> {
                     SetUIState(UIState.MainMenu);
                 }
                 else if (gameMenu.showBallAdjustment)
+                {
                     gameMenu.showBallAdjustment = false;
+                    Singleton<Game>.Instance.paused = false;
+                }
                 else if (gameMenu.showPaused)
                 {
                     gameMenu.ResetWindows();

@@ -1,0 +1,4 @@
+namespace GameVars
+{
+    public enum Table { Pool3, Pool4 }
+}
