@@ -129,8 +129,8 @@ public class Animation
         }
 
         _currentDuration += deltatime;
-        // This can exceed 1 on the last frame; the clamp below caps the result at distance.
-        float interpolator = _currentDuration / _duration;
+        // Capped at 1, so the last frame ends on distance whatever the interpolation.
+        float interpolator = Mathf.Min(_currentDuration / _duration, 1.0f);
 
         switch (_interpolation)
         {

@@ -153,7 +153,7 @@ public class Constants
         public const float footPosition = boundsMinX / 2.0f;
         public const float ballDistanceDelta = 0.001f;
         public const float ballVisibilityHeight = 1.0f;
-        public const float ballMass = 0.17f;
+        public const float ballMass = 0.5f;
         public static GameVars.Table table = GameVars.Table.Pool4;
 
         public static class Positions

@@ -84,6 +84,8 @@ public class EditBox
 		if( data.Length==0 ) {
 			data = defaultText;
 		}
+		Singleton<ProfilesMenu>.Instance.keyboard.transform.FindChild("Apply").GetComponent<Button>().onClick.RemoveListener(change);
+		Singleton<ProfilesMenu>.Instance.keyboard.transform.FindChild("Back").GetComponent<Button>().onClick.RemoveListener(notChange);
 		editEnabled = false;
 		editFocused = false;
 		if( OnEditChanged != null ) {

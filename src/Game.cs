@@ -135,6 +135,7 @@ public class Game : Singleton<Game>
         gameState = (GameState)savedState.gameState;
         gameDifficulty = (GameDifficulty)savedState.difficulty;
         gameMode = (GameMode)savedState.gameMode;
+        currentLevel = (Constants.Levels.LevelId)savedState.level;
         actors.GetFirst().fouls = savedState.actor1Fouls;
         actors.GetSecond().fouls = savedState.actor2Fouls;
         actors.GetFirst().points = savedState.actor1Points;
