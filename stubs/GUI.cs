@@ -27,7 +27,6 @@ namespace UnityEngine
         public Texture image;
         public GUIContent(string text) { this.text = text; }
         public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-        public GUIContent(Texture image) { this.image = image; }
     }
 
     public class GUIStyle

@@ -60,10 +60,7 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static Vector2 mouseScrollDelta => new Vector2(0, scroll);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
 
         public static float GetAxis(string axisName)
         {
