@@ -111,9 +111,9 @@ public class Actor
     }
 
     /// <summary>
-    /// Coroutine that scores every active ball from 1 to 15 against all six holes. It waits 2 to 4
-    /// seconds after each hole, 12 to 24 seconds in all, then fires the best shot. Ball 0 is the
-    /// cue ball, and balls must hold at least 16 entries.
+    /// Coroutine that scores each of its own active balls from 1 to 15 against all six holes. It
+    /// waits 2 to 4 seconds after each hole, 12 to 24 seconds in all, then fires the best shot.
+    /// Ball 0 is the cue ball, and balls must hold at least 16 entries.
     /// </summary>
     public IEnumerator StartAI()
     {
@@ -302,7 +302,7 @@ public class Actor
             }
 
             if (RaycastBalls(whiteBallPosition, vecArtificialHitPos, targetBallShotID) == false &&
-                CheckIfBackShot(vecReflectionToPocket) == false && angleBetween >= 0.30f)
+                CheckIfBackShot(reflectionPos) == false && angleBetween >= 0.30f)
             {
                 float velocityVecLenght = distReflectionToPocket + distTargetToReflection + distArtificialHitPos;
                 // Power starts at 0.75 and grows with total path length and with how thin the cut
@@ -348,7 +348,7 @@ public class Actor
                 Vector3 shootVelVec = Utility.ClampLenght(vecReflectionToTarget, velocityVecNormalizationVal);
 
                 if (Mathf.Abs(shootVelVec.x) > 0.000001f || Mathf.Abs(shootVelVec.z) > 0.000001f)
-                    this.selectionPool.Add(new Selection(shootVelVec, targetBallShotID, holeTarget, 1.2f * (directAngle * 7 + (7.0f / velocityVecLenght)), AIAlgorithms.CueBallReflection));
+                    this.selectionPool.Add(new Selection(shootVelVec, targetBallShotID, holeTarget, 1.2f * (angleBetween * 7 + (7.0f / velocityVecLenght)), AIAlgorithms.CueBallReflection));
             }
         }
         #endregion
@@ -373,7 +373,7 @@ public class Actor
 
             for (int k = 1; k < 16; k++)
             {
-                if (balls[k].isActive == false)
+                if (balls[k].isActive == false || (System.Convert.ToInt32(balls[k].dedicatedForActor) != this.id && balls[k].dedicatedForActor != DedicatedForActor.Both))
                     continue;
 
                 targetBallPosition = new Vector3(balls[k].position.x, 0.0f, balls[k].position.z);
@@ -389,7 +389,7 @@ public class Actor
                 // straight-on shot.
                 directAngle = Vector3.Dot(Vector3.Normalize(vecReflectionToHole), Vector3.Normalize(vecWhiteToTarget));
 
-                if (IsDirectShotClearHolder(targetBallPosition, holePosition, whiteBallPosition) == true)
+                if (IsDirectShotClearHolder(targetBallPosition, holePosition, whiteBallPosition) == false)
                 {
                     float dist = vecReflectionToHole.magnitude + vecWhiteToTarget.magnitude;
                     // Velocity is the unnormalised white-to-target vector times ball mass, so
@@ -398,12 +398,12 @@ public class Actor
                     this.selectionPool.Add(new Selection((vecWhiteToTarget * Constants.Table.ballMass), targetBallShotID, holeTarget, directAngle * 5f - Mathf.Sqrt(dist), AIAlgorithms.DirectShot));
                     //AI Algorithms
 
-                    if (matchData.gameDifficulty == GameDifficulty.Medium)
+                    if (matchData.gameDifficulty == GameDifficulty.Easy)
                         continue;
 
-                    // Medium stops after the direct shot. Hard tries all four cushion lines for
-                    // each hole's edges. Easy and Extreme reach the else branch and try only the z
-                    // = edge lines.
+                    // Easy stops after the direct shot. Hard tries all four cushion lines for
+                    // each hole's edges. Medium and Extreme reach the else branch and try only the
+                    // z = edge lines.
                     Vector3 reflectionPosition;
                     if (matchData.gameDifficulty == GameDifficulty.Hard)
                     {
@@ -419,9 +419,8 @@ public class Actor
                             reflectionPosition = FindZEdgeReflectionHolder(targetBallPosition, holePosition, Constants.Table.holesLeftEdge[x].x);
                             // On Pool3 and Pool4 tables, some hole indexes skip the x = edge bank.
                             // The reflection is still computed before the skip.
-                            if (((x == 0 || x == 4) && Constants.Table.table == Table.Pool3) || (x == 4 && Constants.Table.table == Table.Pool4))
-                                continue;
-                            TargetBallReflectionPoolShotHolder(reflectionPosition);
+                            if (!(((x == 0 || x == 4) && Constants.Table.table == Table.Pool3) || (x == 4 && Constants.Table.table == Table.Pool4)))
+                                TargetBallReflectionPoolShotHolder(reflectionPosition);
 
                             reflectionPosition = FindZEdgeReflection(targetBallPosition, holePosition, Constants.Table.holesRightEdge[x].x);
                             if (((x == 0 || x == 5) && Constants.Table.table == Table.Pool3) || (x == 5 && Constants.Table.table == Table.Pool4))
@@ -456,25 +455,25 @@ public class Actor
                         for (int x = 0; x < 6; ++x)
                         {
                             Vector3 reflectionPosition = FindXEdgeReflectionHolder(targetBallPosition, holePosition, Constants.Table.holesLeftEdge[x].z);
-                            if (RaycastBallsHolder(whiteBallPosition, reflectionPosition, targetBallShotID) == true)
+                            if (RaycastBallsHolder(whiteBallPosition, reflectionPosition, targetBallShotID) == false)
                             {
                                 CueBallReflectionPoolShotHolder(reflectionPosition);
                             }
 
                             reflectionPosition = FindXEdgeReflectionHolder(targetBallPosition, holePosition, Constants.Table.holesRightEdge[x].z);
-                            if (RaycastBallsHolder(whiteBallPosition, reflectionPosition, targetBallShotID) == true)
+                            if (RaycastBallsHolder(whiteBallPosition, reflectionPosition, targetBallShotID) == false)
                             {
                                 CueBallReflectionPoolShotHolder(reflectionPosition);
                             }
 
                             reflectionPosition = FindZEdgeReflectionHolder(targetBallPosition, holePosition, Constants.Table.holesLeftEdge[x].x);
-                            if (RaycastBallsHolder(whiteBallPosition, reflectionPosition, targetBallShotID) == true)
+                            if (RaycastBallsHolder(whiteBallPosition, reflectionPosition, targetBallShotID) == false)
                             {
                                 CueBallReflectionPoolShotHolder(reflectionPosition);
                             }
 
                             reflectionPosition = FindZEdgeReflection(targetBallPosition, holePosition, Constants.Table.holesRightEdge[x].x);
-                            if (RaycastBallsHolder(whiteBallPosition, reflectionPosition, targetBallShotID) == true)
+                            if (RaycastBallsHolder(whiteBallPosition, reflectionPosition, targetBallShotID) == false)
                             {
                                 CueBallReflectionPoolShotHolder(reflectionPosition);
                             }

@@ -22,18 +22,18 @@ public class Cue : Singleton<Cue> {
 	/// </summary>
 	public void SetPositionCustom(Vector3 cueDirection) {
 		latitude = Vector3.Angle(new Vector3(cueDirection.x, 0, cueDirection.z), Vector3.back);
-		longitude = AdjustCueElevation(Mathf.Clamp(-cueDirection.y, 2, 90));
 		if(Vector3.Cross(cueDirection, Vector3.back).y>0) {
 			latitude=-latitude;
 		}
+		longitude = AdjustCueElevation(Mathf.Clamp(-cueDirection.y, 2, 90));
 		rotation = Quaternion.Euler(-longitude, latitude, 0);
 	}
 	
 	public void SetPositionCamera() {
 		// The cue sits 10 degrees lower than the camera and on the opposite side (latitude + 180,
 		// wrapped).
-		longitude = AdjustCueElevation(Mathf.Clamp(Singleton<CameraScript>.Instance.longitude - 10, 2, 90));
 		latitude = Utility.ClampAngleDeg(Singleton<CameraScript>.Instance.latitude + 180);
+		longitude = AdjustCueElevation(Mathf.Clamp(Singleton<CameraScript>.Instance.longitude - 10, 2, 90));
 		rotation = Quaternion.Euler(-longitude, latitude, 0);
 	}
 	

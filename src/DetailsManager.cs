@@ -23,8 +23,8 @@ public class DetailsManager : Singleton<DetailsManager> {
 	}
 	
 	/// <summary>
-	/// Both branches set the same material properties. Only true renders a new cubemap; false
-	/// assigns the one from an earlier call, or none.
+	/// Both branches set the same material properties. Only true renders the cubemap, made on its
+	/// first call; false assigns the one from an earlier call, or none.
 	/// </summary>
 	public void SetHighDetailsEnabled(bool value) {
 		//for each ball find the Sphere model (GameObject Sphere) and adjust material's properties
@@ -47,7 +47,8 @@ public class DetailsManager : Singleton<DetailsManager> {
 		//if high details are enabled, objects have to be rendered to cubemap texture and passed into their shader
 		if(value) {
 			//create cubemap
-			cubeMap = new Cubemap(64, TextureFormat.ARGB32, false);
+			if(cubeMap == null)
+				cubeMap = new Cubemap(64, TextureFormat.ARGB32, false);
 
 			//create cubemap camera
 			GameObject cubeCamGo = new GameObject("CubemapCamera", typeof(Camera));

@@ -199,11 +199,12 @@ public class GameMenu : Singleton<GameMenu>
             mainCamera.SetHeadsUpView(headsUpView);
         }
 
-        // With a dialog open the HUD is drawn on every event, not only Repaint, with a darkening
-        // layer over it and under the modal windows.
+        // With a dialog open the HUD is drawn on Repaint as well, with a darkening layer over it
+        // and under the modal windows.
         if (showPaused || showBallAdjustment || showGameOver)
         {
-            DrawStaticContent();
+            if (Event.current.type == EventType.Repaint)
+                DrawStaticContent();
             DrawDarkBackground();
             GUI.skin = guiSkin;
             if (showPaused)
@@ -221,12 +222,14 @@ public class GameMenu : Singleton<GameMenu>
                 float y = ballAdjustment.y;
                 if (ballAdjustmentAnimationX.IsActive())
                 {
-                    ballAdjustmentAnimationX.Update(Time.deltaTime);
+                    if (Event.current.type == EventType.Repaint)
+                        ballAdjustmentAnimationX.Update(Time.deltaTime);
                     x += ballAdjustmentAnimationX.GetTransform();
                 }
                 if (ballAdjustmentAnimationY.IsActive())
                 {
-                    ballAdjustmentAnimationY.Update(Time.deltaTime);
+                    if (Event.current.type == EventType.Repaint)
+                        ballAdjustmentAnimationY.Update(Time.deltaTime);
                     y += ballAdjustmentAnimationY.GetTransform();
                 }
 

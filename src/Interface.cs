@@ -350,11 +350,12 @@ public class Interface : Singleton<Interface> {
             messageBox.Draw();
         }
 
-        // The fader advances only while it is drawn, so the fade runs only on frames when a menu
-        // calls this method.
+        // The fader advances only while it is drawn, once a frame on Repaint, so the fade runs only
+        // on frames when a menu calls this method.
         if(screenFader.IsActive())
         {
-            screenFader.Update(Time.deltaTime);
+            if(Event.current.type == EventType.Repaint)
+                screenFader.Update(Time.deltaTime);
 
             // Blends from black to clear as the transform value goes from 0 to 1, tinting the
             // background texture.

@@ -201,6 +201,7 @@ public class MenuTests : GameTest
         Open("buttonCredits");
         GUIRecord text = Last(r => r.kind == "label" && r.text.StartsWith("Lorem ipsum"));
         Assert.EndsWith("egestas.", text.text);
+        Assert.Equal("creditsTextStyle", text.style);
         Assert.True(text.rect.height > Screen.height);
 
         float x = text.rect.x + 100, y = text.rect.y;

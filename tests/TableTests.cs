@@ -193,21 +193,27 @@ public class TableTests : GameTest
     }
 
     [Fact]
-    public void WithNoClearPathTheComputerShootsAtItsNearestBall()
+    public void TheComputerPlaysItsStraightestPotNotItsNearestBallNorTheBlack()
     {
         StartGame();
         GiveTheTurnToTheComputer();
+        // The 5 lies nearest, the 3 lines up with the middle pocket and the black, even better, with the corner.
         Vector3 w = B(0).position;
-        Place((0, w.x, w.z), (1, w.x - 1f, w.z), (2, w.x - 2f, w.z));
+        Place((0, w.x, w.z), (3, w.x - 0.428f, w.z + 0.421f), (5, w.x - 0.29f, w.z - 0.1f), (8, w.x + 0.362f, w.z - 0.345f));
+        Vector3 toThree = Flat(B(3).position - w);
 
         Assert.True(RunUntil(() => B(0).IsMoving(), 26f), "the computer did not shoot");
-        Assert.True(Vector3.Angle(new Vector3(-1f, 0f, 0f), Flat(B(0).velocity)) < 3f);
-        Assert.True(RunUntil(() => B(1).IsMoving(), 3f), "the shot fell short of ball 1");
-        Assert.Equal(1, Physics.Instance.firstBallHit);
+        Assert.True(Vector3.Angle(toThree, Flat(B(0).velocity)) < 6f);
+        Assert.True(RunUntil(() => B(3).IsMoving(), 3f), "the shot fell short of ball 3");
+        Assert.Equal(3, Physics.Instance.firstBallHit);
         RunUntilRest();
-        Assert.True(Active.player);
-        Assert.True(Active.permissions.Get(ActorPermissons.Shot));
         Assert.Equal(0, game.actors.GetSecond().fouls);
+
+        // A later turn weighs only the balls as they lie then, though the 6 lines up worse than the 3 did.
+        GiveTheTurnToTheComputer();
+        Place((0, w.x, w.z), (6, w.x - 0.956f, w.z + 0.294f));
+        Assert.True(RunUntil(() => B(0).IsMoving(), 26f), "the computer did not shoot");
+        Assert.True(Vector3.Angle(Flat(B(6).position - w), Flat(B(0).velocity)) < 6f);
     }
 
     // ---- Profiles and continue (issue 7) ----
@@ -254,6 +260,7 @@ public class TableTests : GameTest
     public void ContinueAfterTheProgramWasQuitPutsBackTheBallsFoulsAndTurn()
     {
         StartGame(GameMode.Multiplayer);
+        game.currentLevel = Constants.Levels.LevelId.Wales_Cardiff;
         Place((0, 0f, 0.3f), (1, -1f, -0.8f), (9, -2f, 0.5f));
         ShootAndRest(0.1f);
         bool secondToPlay = game.gameState == GameState.SecondActor;
@@ -268,6 +275,7 @@ public class TableTests : GameTest
 
         Assert.Equal(UIState.GameMenu, uiState);
         Assert.Equal(GameMode.Multiplayer, game.gameMode);
+        Assert.Equal(Constants.Levels.LevelId.Wales_Cardiff, game.currentLevel);
         Assert.Equal(secondToPlay, game.gameState == GameState.SecondActor);
         Assert.Same(secondToPlay ? game.actors.GetSecond() : game.actors.GetFirst(), Active);
         Assert.Equal(fouls, new[] { game.actors.GetFirst().fouls, game.actors.GetSecond().fouls });
@@ -337,6 +345,25 @@ public class TableTests : GameTest
         float radius = CameraScript.Instance.perspectiveRadius;
         scene.Scroll(1f);
         Assert.Equal(radius - Constants.Controller.scrollSensitivity, CameraScript.Instance.perspectiveRadius, 3);
+    }
+
+    [Fact]
+    public void TheCueRisesOverABallBehindTheCueBallOnWhicheverSideItTurnsTo()
+    {
+        StartGame(GameMode.Multiplayer);
+        Place((0, 0f, 0f), (1, -0.2f, 0f));
+        scene.Run(0.1f);
+        float level = CameraScript.Instance.longitude - 10f;
+        Assert.Equal(level, Cue.Instance.longitude, 3);
+
+        // The camera turns round, so the cue comes over ball 1 in the very next frame.
+        CameraScript.Instance.latitude = 90f;
+        Engine.RunFrame();
+        Assert.True(Cue.Instance.longitude > level + 5f);
+
+        // The computer's cue along +x lies over ball 1 too.
+        Cue.Instance.SetPositionCustom(new Vector3(1f, -2f, 0f));
+        Assert.True(Cue.Instance.longitude > 2f + 5f);
     }
 
     [Fact]
