@@ -199,8 +199,8 @@ public class GameMenu : Singleton<GameMenu>
             mainCamera.SetHeadsUpView(headsUpView);
         }
 
-        // With a dialog open the HUD is drawn on Repaint as well, with a darkening layer over it
-        // and under the modal windows.
+        // As without a dialog, the HUD is drawn on Repaint only, here with a darkening layer over
+        // it and under the modal windows.
         if (showPaused || showBallAdjustment || showGameOver)
         {
             if (Event.current.type == EventType.Repaint)
