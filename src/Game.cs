@@ -44,8 +44,8 @@ public class Game : Singleton<Game>
 
     public void InitializeBalls()
     {
-        balls = new List<Ball>(16);
-        for (int i = 0; i < 16; ++i)
+        balls = new List<Ball>(Constants.Ball.maxBalls);
+        for (int i = 0; i < Constants.Ball.maxBalls; ++i)
         {
             balls.Add(ballObjects[i].GetComponent<Ball>());
             balls[i].isActive = true;
@@ -123,9 +123,6 @@ public class Game : Singleton<Game>
 
     public void ContinueLastGame()
     {
-        // The human actor is the one whose player flag is true; a false flag marks the computer or
-        // the other side.
-        bool iAmHere = true;
         var savedState = playerProfiles.GetSelectedProfile().savedState;
 
         // Load saved level.
@@ -149,7 +146,7 @@ public class Game : Singleton<Game>
         gameRules.openingShot = savedState.openingShot;
 
         // Set balls states.
-        for (int i = 0; i < 16; ++i)
+        for (int i = 0; i < Constants.Ball.maxBalls; ++i)
         {
             Ball b = balls[i];
             b.isActive = savedState.ballActive[i];
@@ -180,7 +177,7 @@ public class Game : Singleton<Game>
         gameRules.InitializeLastGame();
 
         // Allow for actions and enable some graphics.
-        bool actorIsHumanPlayer = (actors.GetActive().player == iAmHere);
+        bool actorIsHumanPlayer = actors.GetActive().player;
         assistArrow.SetActive(actorIsHumanPlayer);
         cue.SetActive(actorIsHumanPlayer);
 
@@ -205,8 +202,6 @@ public class Game : Singleton<Game>
     // Called from a GameRules to inform that some major event happened.
     public void FinishGame(Actor winningActor)
     {
-        bool iAmHere = true;
-
         gameState = GameState.GameFinished;
         // Clearing the save stops a finished game from being offered for resuming; the later save
         // in Update is skipped because the state is now GameFinished.
@@ -221,8 +216,7 @@ public class Game : Singleton<Game>
             // lowering it.
             if (gameMode == GameMode.Tournament)
             {
-                bool iHaveMaximumPoints = (winningActor.player == iAmHere);
-                if (iHaveMaximumPoints == false)
+                if (winningActor.player == false)
                 {
                     message = winningActor.name + " wins!";
                 }
@@ -262,7 +256,7 @@ public class Game : Singleton<Game>
 
     void SyncBallsWithBallObjects()
     {
-        for (int i = 0; i < 16; ++i)
+        for (int i = 0; i < Constants.Ball.maxBalls; ++i)
         {
             ballObjects[i].transform.position = balls[i].position;
             // Falling below height 1.0 counts as dropped off the table; the ball is hidden for
@@ -282,9 +276,9 @@ public class Game : Singleton<Game>
         if (savedState == null)
         {
             savedState = new SavedState();
-            savedState.ballActive = new bool[16];
-            savedState.ballPosition = new Vector3Wrapper[16];
-            savedState.ballForActor = new int[16];
+            savedState.ballActive = new bool[Constants.Ball.maxBalls];
+            savedState.ballPosition = new Vector3Wrapper[Constants.Ball.maxBalls];
+            savedState.ballForActor = new int[Constants.Ball.maxBalls];
             playerProfiles.GetSelectedProfile().savedState = savedState;
         }
 
@@ -304,7 +298,7 @@ public class Game : Singleton<Game>
         savedState.actor2Permissions = actors.GetSecond().permissions.Export();
         savedState.openingShot = gameRules.openingShot;
         savedState.level = (int)currentLevel;
-        for (int i = 0; i < 16; ++i)
+        for (int i = 0; i < Constants.Ball.maxBalls; ++i)
         {
             Ball b = balls[i];
             savedState.ballActive[i] = b.isActive;
@@ -317,11 +311,11 @@ public class Game : Singleton<Game>
     void LoadGameSettings()
     {
         gameSettings = new GameSettings();
-        gameSettings.assistArrow= gameStorageData.LoadFloat("assistArrow", 1.0f);
-        gameSettings.ballNumbers = gameStorageData.LoadBool("BallNumbers", false);
-        gameSettings.highDetails = gameStorageData.LoadBool("HighDetails", true);
-        gameSettings.musicVolume = gameStorageData.LoadFloat("MusicVolume", 0.4f);
-        gameSettings.soundsVolume = gameStorageData.LoadFloat("SoundsVolume", 1.0f);
+        gameSettings.assistArrow= gameStorageData.LoadFloat(Constants.PlayerData.Settings.assistArrow, 1.0f);
+        gameSettings.ballNumbers = gameStorageData.LoadBool(Constants.PlayerData.Settings.ballNumbers, false);
+        gameSettings.highDetails = gameStorageData.LoadBool(Constants.PlayerData.Settings.highDetails, true);
+        gameSettings.musicVolume = gameStorageData.LoadFloat(Constants.PlayerData.Settings.musicVolume, Constants.Audio.defaultMusicVolume);
+        gameSettings.soundsVolume = gameStorageData.LoadFloat(Constants.PlayerData.Settings.soundsVolume, Constants.Audio.defaultSoundsVolume);
 
         Singleton<AssistArrow>.Instance.SetLenght(gameSettings.assistArrow);
         BallNumber.SetBallNumbersEnabled(gameSettings.ballNumbers);
@@ -335,11 +329,11 @@ public class Game : Singleton<Game>
     // Save game settings to a file if we still have storage after exiting this class.
     public void SaveGameSettings()
     {
-        gameStorageData.SaveFloat("assistArrow", gameSettings.assistArrow);
-        gameStorageData.SaveBool("BallNumbers", gameSettings.ballNumbers);
-        gameStorageData.SaveBool("HighDetails", gameSettings.highDetails);
-        gameStorageData.SaveFloat("MusicVolume", gameSettings.musicVolume);
-        gameStorageData.SaveFloat("SoundsVolume", gameSettings.soundsVolume);
+        gameStorageData.SaveFloat(Constants.PlayerData.Settings.assistArrow, gameSettings.assistArrow);
+        gameStorageData.SaveBool(Constants.PlayerData.Settings.ballNumbers, gameSettings.ballNumbers);
+        gameStorageData.SaveBool(Constants.PlayerData.Settings.highDetails, gameSettings.highDetails);
+        gameStorageData.SaveFloat(Constants.PlayerData.Settings.musicVolume, gameSettings.musicVolume);
+        gameStorageData.SaveFloat(Constants.PlayerData.Settings.soundsVolume, gameSettings.soundsVolume);
     }
 
     void UpdateAssistArrow()
@@ -352,17 +346,17 @@ public class Game : Singleton<Game>
 
         // Direction of the shot.
         Vector3 direction = cue.GetShotDirection();
-        // Named dy but holds the x component; a purely z-facing shot (x == 0) would divide by zero
-        // in the slope below, so the arrow is left as it was.
-        float dy = direction.x;
-        if (dy == 0)
+        // A purely z-facing shot (x == 0) would divide by zero in the slope below, so the arrow is
+        // left as it was.
+        float dx = direction.x;
+        if (dx == 0)
         {
             return;
         }
         float dz = direction.z;
 
         // Calculate the straight line from the vector.
-        float a = dz / dy;
+        float a = dz / dx;
         // The shot line is z = a * x + b passing through the cue ball.
         float b = balls[0].position.z - a * balls[0].position.x;
 
@@ -382,7 +376,7 @@ public class Game : Singleton<Game>
         borderPointPosition.x = (borderPointPosition.z - b) / a;
         if (Mathf.Abs(borderPointPosition.x) > 2.87f)
         {
-            if (dy > 0)
+            if (dx > 0)
             {
                 borderPointPosition.x = 2.87f;
             }
@@ -423,19 +417,19 @@ public class Game : Singleton<Game>
             Vector3 pointE = new Vector3(e.position.x, 0.0f, e.position.z);
             Vector3 vecAE = pointE - pointA;
             float lenghtAE = Vector3.Dot(vecAE, vecAB);
-            // Balls closer than 0.075 along the ray (the cue ball itself, at 0) or past the border
-            // point are skipped; 0.075 is one ball radius.
-            if ((lenghtAE < 0.075f) || (lenghtAE > (lenght + 0.075f)))
+            // Balls closer than one ball radius along the ray (the cue ball itself, at 0) or past the
+            // border point are skipped.
+            if ((lenghtAE < Constants.Ball.meshRadius) || (lenghtAE > (lenght + Constants.Ball.meshRadius)))
             {
                 continue;
             }
             Vector3 vecAF = vecAB * lenghtAE;
             Vector3 vecEF = vecAE - vecAF;
             vecEF.Normalize();
-            // Despite its name, this is the sideways distance from the ray to the ball's centre
-            // (vecAE projected on the unit normal vecEF), not a cosine.
-            float cosA = Vector3.Dot(vecAE, vecEF);
-            if (cosA < 0.15f)
+            // The sideways distance from the ray to the ball's centre (vecAE projected on the unit
+            // normal vecEF).
+            float sideDistance = Vector3.Dot(vecAE, vecEF);
+            if (sideDistance < 0.15f)
             {
                 // Keeps a ball that the ray hits after the current choice rather than picking the
                 // nearest; the order of the balls list decides which hit wins.
@@ -448,20 +442,19 @@ public class Game : Singleton<Game>
                 }
                 if (Vector3.Cross(vecAB, vecAE).y < 0)
                 {
-                    // 57.29578 converts radians to degrees.
-                    result -= 57.29578f * Mathf.Asin(cosA / 0.15f);
+                    result -= Mathf.Rad2Deg * Mathf.Asin(sideDistance / 0.15f);
                 }
                 else
                 {
-                    result += 57.29578f * Mathf.Asin(cosA / 0.15f);
+                    result += Mathf.Rad2Deg * Mathf.Asin(sideDistance / 0.15f);
                 }
             }
         }
 
         // Don't display the arrow when pointing inside the hole.
         bool arrowDisplayConditionWithBorders =
-        (Mathf.Abs(borderPointPosition.x) > 2.731f || Mathf.Abs(borderPointPosition.x) < 0.192f) &&
-            Mathf.Abs(borderPointPosition.z) > 1.191f;
+        (Mathf.Abs(borderPointPosition.x) > Constants.Table.edgeMaxX || Mathf.Abs(borderPointPosition.x) < Constants.Table.edgeMiddleX) &&
+            Mathf.Abs(borderPointPosition.z) > Constants.Table.edgeMaxZ;
         assistArrow.SetActive(!arrowDisplayConditionWithBorders);
         assistArrow.angle = result;
         assistArrow.position = borderPointPosition;
@@ -785,9 +778,9 @@ public class Game : Singleton<Game>
             Vector3 diffProjOnRay = Vector3.Dot(diff, ray.direction) * ray.direction;
             Vector3 dist = diff - diffProjOnRay;
             float distance = dist.magnitude;
-            // 0.075 is a ball radius: the ray must pass through the ball. In heads-up view the
-            // first hit in list order wins; otherwise the ball nearest the ray origin wins.
-            if (distance < 0.075f /*bullseye*/)
+            // The ray must pass through the ball. In heads-up view the first hit in list order
+            // wins; otherwise the ball nearest the ray origin wins.
+            if (distance < Constants.Ball.meshRadius /*bullseye*/)
             {
                 if (mainCamera.headsUpView)
                 {
@@ -814,7 +807,7 @@ public class Game : Singleton<Game>
     {
         int selectedHoleId = -1;
         float selectedDistance = 0.0f;
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < Constants.Table.maxHoles; ++i)
         {
             Vector3 holeCenter = new Vector3(
                 Constants.Table.holesCenters[i].x,
@@ -826,9 +819,9 @@ public class Game : Singleton<Game>
             Vector3 diffProjOnRay = Vector3.Dot(diff, ray.direction) * ray.direction;
             Vector3 dist = diff - diffProjOnRay;
             float distance = dist.magnitude;
-            // Pockets get a larger 0.175 pick radius at table height 1.495, the same height
+            // Pockets get the larger pick radius holeRadius at table height 1.495, the same height
             // SetHoleArrow uses.
-            if (distance < 0.175f /*bullseye*/)
+            if (distance < Constants.Table.holeRadius /*bullseye*/)
             {
                 if (mainCamera.headsUpView)
                 {
@@ -880,7 +873,7 @@ public class Game : Singleton<Game>
         };
         System.Func<Vector3, int> IsSpotTaken = (position) =>
         {
-            for (int i = 0; i < 16; ++i)
+            for (int i = 0; i < Constants.Ball.maxBalls; ++i)
             {
                 Ball b = balls[i];
                 if ((b.id == id) || (b.isActive == false)) { continue; }
@@ -931,7 +924,7 @@ public class Game : Singleton<Game>
         }
 
         // Don't shot if the power is too low.
-        if (shotPower > 0.1f)
+        if (shotPower > Constants.Controller.minimumShotPower)
         {
             // The shot has just been executed. Reset permissions and wait.
             actors.GetActive().permissions.Clear();
@@ -941,9 +934,9 @@ public class Game : Singleton<Game>
             // Speed is shotPower × 5.2; power 1 gives 5.2 units/s. Powers of 0.1 or less do
             // nothing at all.
             ball.velocity = new Vector3(
-                (float)direction.x * shotPower * 2.0f * 2.6f,
+                direction.x * shotPower * Constants.Physic.shotToEnergyMultiplier,
                 0.0f,
-                (float)direction.z * shotPower * 2.0f * 2.6f
+                direction.z * shotPower * Constants.Physic.shotToEnergyMultiplier
             );
 
             // Add a bit of small impact offset.
@@ -955,8 +948,8 @@ public class Game : Singleton<Game>
                 float pseudoIncidenceAngle = -direction.y;
                 // Side spin is scaled by -direction.y, so a level cue (y = 0) gives no sideways
                 // curve however much side is set.
-                float lenghtX = Mathf.Abs(adjustment.x) * -0.0005f * pseudoIncidenceAngle;
-                float lenghtZ = (Mathf.Abs(adjustment.y)) * 0.00027f * 1.0f;
+                float lenghtX = Mathf.Abs(adjustment.x) * Constants.Physic.adjustmentToVelocitySwerve * pseudoIncidenceAngle;
+                float lenghtZ = Mathf.Abs(adjustment.y) * Constants.Physic.adjustmentToVelocityFollow;
                 if (Mathf.Abs(adjustment.x) > 1e-06f)
                 {
                     horizAdjust = Utility.ClampLenght(new Vector3(
@@ -980,10 +973,10 @@ public class Game : Singleton<Game>
                 }
                 // Add stuff.
                 ball.curve = horizAdjust + vertAdjust;
-                ball.slideDistance = -shotPower * 1.0f;
+                ball.slideDistance = -shotPower * Constants.Physic.shotToSlideDistanceMultiplier;
 
                 // Add turning the velocity.
-                float deviationAngle = adjustment.x * 0.5f;
+                float deviationAngle = adjustment.x * Constants.Physic.adjustmentToSquirt;
                 // Side spin also turns the shot by adjustment.x × 0.25 degrees; x = 1 turns it
                 // 0.25° the other way round the vertical axis.
                 ball.velocity = Quaternion.Euler(0.0f, -deviationAngle * 0.5f, 0.0f) * ball.velocity;
@@ -995,7 +988,7 @@ public class Game : Singleton<Game>
             }
 
             // Play a sound according to distance between camera and the white ball.
-            float distanceFactor = 1.0f - (Vector3.Magnitude(mainCamera.position - ball.position) / 20.0f);
+            float distanceFactor = 1.0f - (Vector3.Magnitude(mainCamera.position - ball.position) / Constants.Audio.maxHeardSoundDistance);
             Singleton<Audio>.Instance.PlayCueHittingBall(distanceFactor * shotPower / 1.5f);
         }
     }

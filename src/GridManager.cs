@@ -112,20 +112,20 @@ public class GridManager : Singleton<GridManager>
 	/// </summary>
 	private int GetScreenUnit(float screenWidth, float screenHeight)
 	{
-		float num = 0f;
+		float unit = 0f;
 		if (screenWidth < screenHeight)
 		{
-			num = screenWidth / (float)minUnits;
+			unit = screenWidth / minUnits;
 		}
 		else
 		{
-			num = screenHeight / (float)minUnits;
+			unit = screenHeight / minUnits;
 		}
-		if (num > 40f)
+		if (unit > 40f)
 		{
-			num = 40f;
+			unit = 40f;
 		}
-		return (int)num;
+		return (int)unit;
 	}
 
 	public Rect CalculateRect(float width, float height)
@@ -145,61 +145,61 @@ public class GridManager : Singleton<GridManager>
 	/// </summary>
 	public Rect CalculateRect(float width, float height, float translationHorizontal, float translationVertical, HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment)
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float anchorX = 0f;
+		float anchorY = 0f;
 		switch (horizontalAlignment)
 		{
 		// Any alignment other than Center or Right anchors at the left edge.
 		default:
-			num = 0f;
+			anchorX = 0f;
 			break;
 		case HorizontalAlignment.Center:
-			num = (float)screenWidth / 2f;
+			anchorX = screenWidth / 2f;
 			break;
 		case HorizontalAlignment.Right:
-			num = screenWidth;
+			anchorX = screenWidth;
 			break;
 		}
 		switch (verticalAlignment)
 		{
 		// Any alignment other than Center or Bottom anchors at the top edge.
 		default:
-			num2 = 0f;
+			anchorY = 0f;
 			break;
 		case VerticalAlignment.Center:
-			num2 = (float)screenHeight / 2f;
+			anchorY = screenHeight / 2f;
 			break;
 		case VerticalAlignment.Bottom:
-			num2 = screenHeight;
+			anchorY = screenHeight;
 			break;
 		}
-		num += translationHorizontal * (float)screenUnit;
-		num2 += translationVertical * (float)screenUnit;
-		return new Rect(num - width * (float)screenUnit / 2f, num2 - height * (float)screenUnit / 2f, width * (float)screenUnit, height * (float)screenUnit);
+		anchorX += translationHorizontal * screenUnit;
+		anchorY += translationVertical * screenUnit;
+		return new Rect(anchorX - width * screenUnit / 2f, anchorY - height * screenUnit / 2f, width * screenUnit, height * screenUnit);
 	}
 
 	public int CalculateFontSize(float scale)
 	{
-		return (int)(scale * (float)screenUnit);
+		return (int)(scale * screenUnit);
 	}
 
 	public float CalculateHorizontalFill(float leftEdge, float rightEdge)
 	{
 		// Integer division first: the screen width is truncated to whole units before the edges
 		// are subtracted. Example: 830 / 40 = 20, so edges 2 and 3 leave 15.
-		return ((float)(screenWidth / screenUnit) - leftEdge - rightEdge);
+		return screenWidth / screenUnit - leftEdge - rightEdge;
 	}
 
 	public float CalculateVerticalFill(float topEdge, float bottomEdge)
 	{
-		return ((float)(screenHeight / screenUnit) - topEdge - bottomEdge);
+		return screenHeight / screenUnit - topEdge - bottomEdge;
 	}
 
 	private void UpdateWindowSizeChanged()
 	{
 		// Stays 0 in this method, so the two reduced-unit branches below never run and the skin
 		// font sizes depend only on screenUnit and the 30 or 26 unit limits.
-		float num = 0f;
+		float reservedHeight = 0f;
 		screenHeight = Screen.height;
 		screenWidth = Screen.width;
 		// screenUnit must be updated before any rect below, since all of them are multiples of it.
@@ -234,33 +234,33 @@ public class GridManager : Singleton<GridManager>
 		// Rects inside adjustBallWindow are relative to the window, as GUI.ModalWindow draws its
 		// contents in window-local coordinates.
 		adjustBallBackgroundTexture = new Rect(adjustBallWindow.width / 2f - 5 * screenUnit, adjustBallWindow.height / 2f - 6 * screenUnit, 10 * screenUnit, 10 * screenUnit);
-		adjustBallBackToGameButton = new Rect(adjustBallWindow.width / 2f - 6 * screenUnit, adjustBallWindow.height - 3 * screenUnit, 5.5f * (float)screenUnit, 2 * screenUnit);
-		adjustBallResetButton = new Rect(adjustBallWindow.width / 2f + 0.2f * (float)screenUnit, adjustBallWindow.height - 3 * screenUnit, 5.5f * (float)screenUnit, 2 * screenUnit);
+		adjustBallBackToGameButton = new Rect(adjustBallWindow.width / 2f - 6 * screenUnit, adjustBallWindow.height - 3 * screenUnit, 5.5f * screenUnit, 2 * screenUnit);
+		adjustBallResetButton = new Rect(adjustBallWindow.width / 2f + 0.2f * screenUnit, adjustBallWindow.height - 3 * screenUnit, 5.5f * screenUnit, 2 * screenUnit);
 		// Window-local position of the pointer's top-left when the adjustment is zero; half a unit
 		// left so the one-unit pointer is centred.
-		adjustBallWindowCenter = new Vector2(adjustBallWindow.width / 2f - (float)screenUnit / 2f, adjustBallWindow.height / 2f - 3 * screenUnit / 2f);
+		adjustBallWindowCenter = new Vector2(adjustBallWindow.width / 2f - screenUnit / 2f, adjustBallWindow.height / 2f - 3 * screenUnit / 2f);
 		// Screen-space point that SetBallAdjustment measures touches from; one unit below the
 		// screen centre, unlike the other rects.
-		adjustBallScreenCenter = new Vector2(Screen.width / 2f, Screen.height / 2f + (float)screenUnit);
+		adjustBallScreenCenter = new Vector2(Screen.width / 2f, Screen.height / 2f + screenUnit);
 		adjustBallPointerTexture = new Rect(adjustBallWindowCenter.x, adjustBallWindowCenter.y, screenUnit, screenUnit);
-		pausedWindow = new Rect(screenWidth / 2 - 5 * screenUnit, (float)(screenHeight / 2) - 8.5f * (float)screenUnit, 10 * screenUnit, 17 * screenUnit);
-		pausedReturnToGameButton = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f - 6.5f * (float)screenUnit, 8 * screenUnit, 2 * screenUnit);
-		pausedRestartGameButton = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f - 3.5f * (float)screenUnit, 8 * screenUnit, 2 * screenUnit);
-		pausedHelpButton = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f - 0.5f * (float)screenUnit, 8 * screenUnit, 2 * screenUnit);
-		pausedSettingsButton = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f + 2.5f * (float)screenUnit, 8 * screenUnit, 2 * screenUnit);
-		pausedBackToMainMenu = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f + 5.5f * (float)screenUnit, 8 * screenUnit, 2 * screenUnit);
-		gameOverWindow = new Rect((float)(screenWidth / 2) - 9 * (float)screenUnit, (float)(screenHeight / 2) - 5 * (float)screenUnit, 18 * screenUnit, 11 * screenUnit);
+		pausedWindow = new Rect(screenWidth / 2 - 5 * screenUnit, screenHeight / 2 - 8.5f * screenUnit, 10 * screenUnit, 17 * screenUnit);
+		pausedReturnToGameButton = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f - 6.5f * screenUnit, 8 * screenUnit, 2 * screenUnit);
+		pausedRestartGameButton = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f - 3.5f * screenUnit, 8 * screenUnit, 2 * screenUnit);
+		pausedHelpButton = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f - 0.5f * screenUnit, 8 * screenUnit, 2 * screenUnit);
+		pausedSettingsButton = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f + 2.5f * screenUnit, 8 * screenUnit, 2 * screenUnit);
+		pausedBackToMainMenu = new Rect(pausedWindow.width / 2f - 4 * screenUnit, pausedWindow.height / 2f + 5.5f * screenUnit, 8 * screenUnit, 2 * screenUnit);
+		gameOverWindow = new Rect(screenWidth / 2 - 9 * screenUnit, screenHeight / 2 - 5 * screenUnit, 18 * screenUnit, 11 * screenUnit);
 		gameOverWindowMessage = new Rect(gameOverWindow.width / 2f - 8 * screenUnit, gameOverWindow.height / 2f - 4 * screenUnit, 16 * screenUnit, 6 * screenUnit);
-		gameOverWindowButtonBack = new Rect(gameOverWindow.width / 2f - 7f * (float)screenUnit, gameOverWindow.height - 3 * screenUnit, 7 * screenUnit, 2 * screenUnit);
-		gameOverWindowButtonRestart = new Rect(gameOverWindow.width / 2f + 1f * (float)screenUnit, gameOverWindow.height - 3 * screenUnit, 7 * screenUnit, 2 * screenUnit);
+		gameOverWindowButtonBack = new Rect(gameOverWindow.width / 2f - 7f * screenUnit, gameOverWindow.height - 3 * screenUnit, 7 * screenUnit, 2 * screenUnit);
+		gameOverWindowButtonRestart = new Rect(gameOverWindow.width / 2f + 1f * screenUnit, gameOverWindow.height - 3 * screenUnit, 7 * screenUnit, 2 * screenUnit);
 		Singleton<GameMenu>.Instance.guiStylePlayerRight.fontSize = screenUnit;
 		Singleton<GameMenu>.Instance.guiStylePlayerLeft.fontSize = screenUnit;
-		Singleton<GameMenu>.Instance.guiStyleFoulsRight.fontSize = (int)((float)(2 * screenUnit) / 3f);
-		Singleton<GameMenu>.Instance.guiStyleFoulsLeft.fontSize = (int)((float)(2 * screenUnit) / 3f);
+		Singleton<GameMenu>.Instance.guiStyleFoulsRight.fontSize = (int)(2 * screenUnit / 3f);
+		Singleton<GameMenu>.Instance.guiStyleFoulsLeft.fontSize = (int)(2 * screenUnit / 3f);
 		Singleton<GameMenu>.Instance.guiStyleMessageCenter.fontSize = 2 * screenUnit;
 		gameMessage = new Rect(screenWidth / 2 - 9 * screenUnit, screenHeight / 2 - 9 * screenUnit, 18 * screenUnit, 18 * screenUnit);
 		// A square screen counts as portrait.
-		ScreenOrientation screenOrientation = (!(Screen.width > Screen.height)) ? ScreenOrientation.Portrait : ScreenOrientation.Landscape;
+		ScreenOrientation screenOrientation = (Screen.width > Screen.height) ? ScreenOrientation.Landscape : ScreenOrientation.Portrait;
 		// The other menus lay out after screenUnit and the shared rects are set, so they may read
 		// them.
 		Singleton<MainMenu>.Instance.UpdateWindowSizeChanged(screenOrientation);
@@ -276,59 +276,59 @@ public class GridManager : Singleton<GridManager>
 		userInterface.UpdateWindowSizeChanged(screenOrientation);
 		if (screenWidth > screenHeight)
 		{
-			float num2 = screenWidth;
-			float num3 = screenHeight;
-			int num4 = screenUnit;
-			if (num > (float)(3 * screenUnit))
+			float width = screenWidth;
+			float height = screenHeight;
+			int unit = screenUnit;
+			if (reservedHeight > 3 * screenUnit)
 			{
-				num3 = (num3 - num) * 1.05f;
-				num4 = GetScreenUnit(num2, num3);
+				height = (height - reservedHeight) * 1.05f;
+				unit = GetScreenUnit(width, height);
 			}
 			// Landscape: the unit is lowered so 30 units fit across the width. Example: width 900
 			// with unit 40 gives 900 / 30 = 30.
-			if (30f * (float)num4 > num2)
+			if (30f * unit > width)
 			{
-				num4 = (int)(num2 / 30f);
+				unit = (int)(width / 30f);
 			}
-			userInterface.guiSkin.button.fontSize = (int)((float)num4 / 1.3f);
-			userInterface.guiSkin.box.fontSize = (int)((float)num4 / 1.3f);
-			userInterface.guiSkin.window.fontSize = num4;
-			userInterface.guiSkin.label.fontSize = (int)((float)num4 / 1.5f);
+			userInterface.guiSkin.button.fontSize = (int)(unit / 1.3f);
+			userInterface.guiSkin.box.fontSize = (int)(unit / 1.3f);
+			userInterface.guiSkin.window.fontSize = unit;
+			userInterface.guiSkin.label.fontSize = (int)(unit / 1.5f);
 		}
 		else
 		{
-			float num5 = screenWidth;
-			float num6 = screenHeight;
-			int num7 = screenUnit;
-			if (num > (float)(3 * screenUnit))
+			float width = screenWidth;
+			float height = screenHeight;
+			int unit = screenUnit;
+			if (reservedHeight > 3 * screenUnit)
 			{
-				num6 = (num6 - num) * 1.05f;
-				num7 = GetScreenUnit(num5, num6);
+				height = (height - reservedHeight) * 1.05f;
+				unit = GetScreenUnit(width, height);
 			}
 			// Portrait: the unit is lowered so 26 units fit down the height.
-			if (26f * (float)num7 > num6)
+			if (26f * unit > height)
 			{
-				num7 = (int)(num6 / 26f);
+				unit = (int)(height / 26f);
 			}
-			userInterface.guiSkin.button.fontSize = (int)((float)num7 / 1.3f);
-			userInterface.guiSkin.box.fontSize = (int)((float)num7 / 1.3f);
-			userInterface.guiSkin.window.fontSize = num7;
-			userInterface.guiSkin.label.fontSize = (int)((float)num7 / 1.5f);
+			userInterface.guiSkin.button.fontSize = (int)(unit / 1.3f);
+			userInterface.guiSkin.box.fontSize = (int)(unit / 1.3f);
+			userInterface.guiSkin.window.fontSize = unit;
+			userInterface.guiSkin.label.fontSize = (int)(unit / 1.5f);
 		}
 	}
 
 	public static float CalculateLabelHeight(string text, float width)
 	{
-		GUIStyle gUIStyle = new GUIStyle(GUI.skin.label);
-		return gUIStyle.CalcHeight(new GUIContent(text), width);
+		GUIStyle labelStyle = new GUIStyle(GUI.skin.label);
+		return labelStyle.CalcHeight(new GUIContent(text), width);
 	}
 
 	public static float CalculateLabelHeight(string text, float width, GUIStyle style)
 	{
 		// Copies the style so measuring never changes the shared skin style; a null style falls
 		// back to the skin label.
-		GUIStyle gUIStyle = new GUIStyle(style ?? GUI.skin.label);
-		return gUIStyle.CalcHeight(new GUIContent(text), width);
+		GUIStyle labelStyle = new GUIStyle(style ?? GUI.skin.label);
+		return labelStyle.CalcHeight(new GUIContent(text), width);
 	}
 
 	public static bool IsInsideRect(Vector3 position, Rect rect)
