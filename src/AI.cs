@@ -74,14 +74,14 @@ public class Actor
         switch (Singleton<Game>.Instance.gameDifficulty)
         {
             case GameDifficulty.Easy:
-                scoreChance = 0.25f;
+                scoreChance = Constants.AI.chanceToScoreEasy;
                 aiAlgorithms.Set(new List<AIAlgorithms>()
                 {
                     AIAlgorithms.DirectShot
                 });
                 break;
             case GameDifficulty.Medium:
-                scoreChance = 0.50f;
+                scoreChance = Constants.AI.chanceToScoreMedium;
                 aiAlgorithms.Set(new List<AIAlgorithms>()
                 {
                     AIAlgorithms.DirectShot,
@@ -89,7 +89,7 @@ public class Actor
                 });
                 break;
             case GameDifficulty.Hard:
-                scoreChance = 0.75f;
+                scoreChance = Constants.AI.chanceToScoreHard;
                 aiAlgorithms.Set(new List<AIAlgorithms>()
                 {
                     AIAlgorithms.DirectShot,
@@ -98,7 +98,7 @@ public class Actor
                 });
                 break;
             case GameDifficulty.Extreme:
-                scoreChance = 1.00f;
+                scoreChance = Constants.AI.chanceToScoreExtreme;
                 aiAlgorithms.Set(new List<AIAlgorithms>()
                 {
                     AIAlgorithms.DirectShot,
@@ -129,7 +129,7 @@ public class Actor
         Vector3 holePosition = Vector3.zero;
 
         Vector3 vecWhiteToTarget = Vector3.zero;
-        Vector3 vecReflectionToHole;
+        Vector3 vecTargetToHole;
         Vector3 artificialHitPos = Vector3.zero;
         float distTargetToHole = 0.0f;
         float directAngle = 0.0f;
@@ -142,7 +142,7 @@ public class Actor
         #region AI functions
         // True when obstacle lies within 0.15 sideways of the segment from A to B, and no more
         // than 0.15 before A or past B.
-        bool IsDirectShotClear(Vector3 pointA, Vector3 pointB, Vector3 obstacle)
+        bool IsObstacleOnPath(Vector3 pointA, Vector3 pointB, Vector3 obstacle)
         {
             Vector3 pointsVec = pointB - pointA;
             float pointsLenght = Vector3.Magnitude(pointsVec);
@@ -162,7 +162,7 @@ public class Actor
         }
 
         // True when any active ball other than ball 0 and currentBall lies near the segment, as
-        // tested by IsDirectShotClear.
+        // tested by IsObstacleOnPath.
         bool RaycastBalls(Vector3 pointA, Vector3 pointB, int currentBall)
         {
             foreach (Ball ball in balls)
@@ -171,7 +171,7 @@ public class Actor
                     continue;
                 Vector3 ballPosition = new Vector3(ball.position.x, 0f, ball.position.z);
 
-                if (IsDirectShotClear(pointA, pointB, ballPosition) == true)
+                if (IsObstacleOnPath(pointA, pointB, ballPosition) == true)
                     return true;
             }
 
@@ -184,14 +184,14 @@ public class Actor
         {
             foreach (Ball ball in balls)
             {
-                bool IsActor = System.Convert.ToInt32(ball.dedicatedForActor) == this.id ||
+                bool isOwn = System.Convert.ToInt32(ball.dedicatedForActor) == this.id ||
                                ball.dedicatedForActor == DedicatedForActor.Both;
 
-                if (ball.isActive == false || ball.id == currentBall || ball.id == 0 || IsActor)
+                if (ball.isActive == false || ball.id == currentBall || ball.id == 0 || isOwn)
                     continue;
                 Vector3 ballPosition = new Vector3(ball.position.x, 0f, ball.position.z);
 
-                if (IsDirectShotClear(pointA, pointB, ballPosition) == true)
+                if (IsObstacleOnPath(pointA, pointB, ballPosition) == true)
                     return true;
             }
 
@@ -213,7 +213,7 @@ public class Actor
             if (Vector3.Cross(vecCueDirection, vecTargetDirection).y < 0)
                 perpendicularVecTargetDirection = -perpendicularVecTargetDirection;
 
-            for (int i = 0; i < 6; ++i)
+            for (int i = 0; i < Constants.Table.maxHoles; ++i)
             {
                 float holeDistance = Vector3.Magnitude(Constants.Table.holes[i] - collisionPosVec);
                 bool objectIsInBetween = Utility.IntersectsXZLine(	perpendicularVecTargetDirection,
@@ -262,15 +262,15 @@ public class Actor
         {
             if (holeTarget == 1)
             {
-                if (IsDirectShotClear(pointPos, holePosition, Constants.Table.holesLeftEdge[1]) ||
-                    IsDirectShotClear(pointPos, holePosition, Constants.Table.holesRightEdge[1]))
+                if (IsObstacleOnPath(pointPos, holePosition, Constants.Table.holesLeftEdge[1]) ||
+                    IsObstacleOnPath(pointPos, holePosition, Constants.Table.holesRightEdge[1]))
                     return true;
             }
 
             if (holeTarget == 4)
             {
-                if (IsDirectShotClear(pointPos, holePosition, Constants.Table.holesLeftEdge[4]) ||
-                    IsDirectShotClear(pointPos, holePosition, Constants.Table.holesRightEdge[4]))
+                if (IsObstacleOnPath(pointPos, holePosition, Constants.Table.holesLeftEdge[4]) ||
+                    IsObstacleOnPath(pointPos, holePosition, Constants.Table.holesRightEdge[4]))
                     return true;
             }
             return false;
@@ -283,16 +283,16 @@ public class Actor
             Vector3 vecReflectionToPocket = holePosition - reflectionPos;
             float distReflectionToPocket = vecReflectionToPocket.magnitude;
 
-            Vector3 vecTargetToReflection = targetBallPosition - reflectionPos;
-            float distTargetToReflection = vecTargetToReflection.magnitude;
+            Vector3 vecReflectionToTarget = targetBallPosition - reflectionPos;
+            float distTargetToReflection = vecReflectionToTarget.magnitude;
 
-            Vector3 vecArtificialHitPos = targetBallPosition + Utility.ClampLenght(vecTargetToReflection, 0.15f);
+            Vector3 vecArtificialHitPos = targetBallPosition + Utility.ClampLenght(vecReflectionToTarget, 0.15f);
             Vector3 vecArtificialHitPosDir = vecArtificialHitPos - whiteBallPosition;
             float distArtificialHitPos = vecArtificialHitPosDir.magnitude;
 
             // Cosine of the cut angle. A value of 0.30 or more means a cut of about 72.5 degrees
             // at most.
-            float angleBetween = Vector3.Dot(Vector3.Normalize(-vecTargetToReflection), Vector3.Normalize(vecArtificialHitPosDir));
+            float angleBetween = Vector3.Dot(Vector3.Normalize(-vecReflectionToTarget), Vector3.Normalize(vecArtificialHitPosDir));
 
             if (this.aiAlgorithms.Get(AIAlgorithms.CueBallPostCollisionPath) == true)
             {
@@ -307,14 +307,14 @@ public class Actor
                 float velocityVecLenght = distReflectionToPocket + distTargetToReflection + distArtificialHitPos;
                 // Power starts at 0.75 and grows with total path length and with how thin the cut
                 // is. Example: cosine 0.5 and length 4 give 0.5*4*0.1+0.75 = 0.95.
-                float velocityVecNormalizationVal = (1.0f - angleBetween) * velocityVecLenght * 0.1f + 0.75f;
+                float velocityVecNormalizationVal = (1.0f - angleBetween) * velocityVecLenght * Constants.AI.distanceToVelocityMultiplier + 0.75f;
 
                 Vector3 shootVelVec = Utility.ClampLenght(vecArtificialHitPosDir, velocityVecNormalizationVal);
 
                 // Zero-length velocities are dropped. Score example: cosine 0.5 and length 4 give
                 // 1.2*(3.5+1.75) = 6.3.
                 if (Mathf.Abs(shootVelVec.x) > 0.000001f || Mathf.Abs(shootVelVec.z) > 0.000001f)
-                    this.selectionPool.Add(new Selection(shootVelVec, targetBallShotID, holeTarget, 1.2f * (angleBetween * 7 + (7.0f / velocityVecLenght)), AIAlgorithms.TargetBallReflection));
+                    this.selectionPool.Add(new Selection(shootVelVec, targetBallShotID, holeTarget, Constants.AI.targetBallReflectionMultipier * (angleBetween * Constants.AI.angleMultiplier + (Constants.AI.distanceMultiplier / velocityVecLenght)), AIAlgorithms.TargetBallReflection));
             }
         }
 
@@ -322,8 +322,8 @@ public class Actor
         // artificialHitPos, which the loop sets for the current target and hole.
         void CueBallReflectionPoolShot(Vector3 reflectionPos)
         {
-            Vector3 vecReflectionToTarget = reflectionPos - whiteBallPosition;
-            float distReflectionToTarget = vecReflectionToTarget.magnitude;
+            Vector3 vecWhiteToReflection = reflectionPos - whiteBallPosition;
+            float distWhiteToReflection = vecWhiteToReflection.magnitude;
 
             Vector3 vecReflectionToHit = artificialHitPos - reflectionPos;
             float distReflectionToHit = vecReflectionToHit.magnitude;
@@ -342,20 +342,20 @@ public class Actor
             if (angleBetween >= 0.20f)
             {
 
-                float velocityVecLenght = distReflectionToTarget + distReflectionToHit + distTargetToHole;
-                float velocityVecNormalizationVal = (1.0f - angleBetween) * velocityVecLenght * 0.1f + 0.75f;
+                float velocityVecLenght = distWhiteToReflection + distReflectionToHit + distTargetToHole;
+                float velocityVecNormalizationVal = (1.0f - angleBetween) * velocityVecLenght * Constants.AI.distanceToVelocityMultiplier + 0.75f;
 
-                Vector3 shootVelVec = Utility.ClampLenght(vecReflectionToTarget, velocityVecNormalizationVal);
+                Vector3 shootVelVec = Utility.ClampLenght(vecWhiteToReflection, velocityVecNormalizationVal);
 
                 if (Mathf.Abs(shootVelVec.x) > 0.000001f || Mathf.Abs(shootVelVec.z) > 0.000001f)
-                    this.selectionPool.Add(new Selection(shootVelVec, targetBallShotID, holeTarget, 1.2f * (angleBetween * 7 + (7.0f / velocityVecLenght)), AIAlgorithms.CueBallReflection));
+                    this.selectionPool.Add(new Selection(shootVelVec, targetBallShotID, holeTarget, Constants.AI.cueBallReflectionMultipier * (angleBetween * Constants.AI.angleMultiplier + (Constants.AI.distanceMultiplier / velocityVecLenght)), AIAlgorithms.CueBallReflection));
             }
         }
         #endregion
 
         // Calling through these delegates gives the same results as calling the local functions
         // directly. Both forms are used below.
-        System.Func<Vector3, Vector3, Vector3, bool> IsDirectShotClearHolder = IsDirectShotClear;
+        System.Func<Vector3, Vector3, Vector3, bool> IsObstacleOnPathHolder = IsObstacleOnPath;
         System.Func<Vector3, Vector3, int, bool> RaycastBallsHolder = RaycastBalls;
         System.Func<Vector3, Vector3, int, bool> RaycastBallsMultHolder = RaycastBallsMult;
         System.Func<Vector3, Vector3, Vector3, Vector3, bool> IsSideShotHolder = IsSideShot;
@@ -366,12 +366,12 @@ public class Actor
         System.Action<Vector3> CueBallReflectionPoolShotHolder = CueBallReflectionPoolShot;
 
         //AI medium and AI high algorithms
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Constants.Table.maxHoles; i++)
         {
             holeTarget = i;
             holePosition = Constants.Table.holes[i];
 
-            for (int k = 1; k < 16; k++)
+            for (int k = 1; k < Constants.Ball.maxBalls; k++)
             {
                 if (balls[k].isActive == false || (System.Convert.ToInt32(balls[k].dedicatedForActor) != this.id && balls[k].dedicatedForActor != DedicatedForActor.Both))
                     continue;
@@ -380,18 +380,18 @@ public class Actor
                 targetBallShotID = k;
 
                 vecWhiteToTarget = targetBallPosition - whiteBallPosition;
-                vecReflectionToHole = holePosition - targetBallPosition;
+                vecTargetToHole = holePosition - targetBallPosition;
                 // Ghost-ball point behind the target on the line from the hole, scaled by
                 // ClampLenght with 0.15.
-                artificialHitPos = targetBallPosition + Utility.ClampLenght(-vecReflectionToHole, 0.15f);
-                distTargetToHole = vecReflectionToHole.magnitude;
+                artificialHitPos = targetBallPosition + Utility.ClampLenght(-vecTargetToHole, 0.15f);
+                distTargetToHole = vecTargetToHole.magnitude;
                 // Cosine between target-to-hole and white-to-target. A value of 1 means a
                 // straight-on shot.
-                directAngle = Vector3.Dot(Vector3.Normalize(vecReflectionToHole), Vector3.Normalize(vecWhiteToTarget));
+                directAngle = Vector3.Dot(Vector3.Normalize(vecTargetToHole), Vector3.Normalize(vecWhiteToTarget));
 
-                if (IsDirectShotClearHolder(targetBallPosition, holePosition, whiteBallPosition) == false)
+                if (IsObstacleOnPathHolder(targetBallPosition, holePosition, whiteBallPosition) == false)
                 {
-                    float dist = vecReflectionToHole.magnitude + vecWhiteToTarget.magnitude;
+                    float dist = vecTargetToHole.magnitude + vecWhiteToTarget.magnitude;
                     // Velocity is the unnormalised white-to-target vector times ball mass, so
                     // power scales with distance. Score example: cosine 1 and total distance 4
                     // give 5 - 2 = 3.
@@ -408,7 +408,7 @@ public class Actor
                     if (matchData.gameDifficulty == GameDifficulty.Hard)
                     {
 
-                        for (int x = 0; x < 6; ++x)
+                        for (int x = 0; x < Constants.Table.maxHoles; ++x)
                         {
                             reflectionPosition = FindXEdgeReflectionHolder(targetBallPosition, holePosition, Constants.Table.holesLeftEdge[x].z);
                             TargetBallReflectionPoolShotHolder(reflectionPosition);
@@ -430,7 +430,7 @@ public class Actor
                     }
                     else
                     {
-                        for (int x = 0; x < 6; ++x)
+                        for (int x = 0; x < Constants.Table.maxHoles; ++x)
                         {
                             reflectionPosition = FindXEdgeReflectionHolder(targetBallPosition, holePosition, Constants.Table.holesLeftEdge[x].z);
                             TargetBallReflectionPoolShotHolder(reflectionPosition);
@@ -452,7 +452,7 @@ public class Actor
                     if (RaycastBallsMultHolder(targetBallPosition, holePosition, targetBallShotID) == false)
                     {
 
-                        for (int x = 0; x < 6; ++x)
+                        for (int x = 0; x < Constants.Table.maxHoles; ++x)
                         {
                             Vector3 reflectionPosition = FindXEdgeReflectionHolder(targetBallPosition, holePosition, Constants.Table.holesLeftEdge[x].z);
                             if (RaycastBallsHolder(whiteBallPosition, reflectionPosition, targetBallShotID) == false)
@@ -488,7 +488,7 @@ public class Actor
         if (selectionPool.Count == 0)
         {
             int nearest = 0;
-            for (int k = 1; k < 16; k++)
+            for (int k = 1; k < Constants.Ball.maxBalls; k++)
             {
                 bool isOwn = System.Convert.ToInt32(balls[k].dedicatedForActor) == this.id || balls[k].dedicatedForActor == DedicatedForActor.Both;
                 if (balls[k].isActive && isOwn && (nearest == 0 || Vector3.Distance(balls[k].position, balls[0].position) < Vector3.Distance(balls[nearest].position, balls[0].position)))
@@ -497,9 +497,9 @@ public class Actor
             vecWhiteToTarget = new Vector3(balls[nearest].position.x, 0.0f, balls[nearest].position.z) - whiteBallPosition;
             this.selectionPool.Add(new Selection((vecWhiteToTarget * Constants.Table.ballMass), nearest, 0, 0.0f, AIAlgorithms.DirectShot));
         }
-        Selection x1 = SelectBestShot();
-        balls[x1.Ball].SelectNewPosition(0, 0.20f);
-        cue.SetVelocity(x1.Velocity);
+        Selection bestShot = SelectBestShot();
+        balls[bestShot.Ball].SelectNewPosition(0, 0.20f);
+        cue.SetVelocity(bestShot.Velocity);
     }
 
     /// <summary>
@@ -520,7 +520,7 @@ public class Actor
         // shot is perturbed half the time and a bank shot 70% of the time. At 1.0 a bank shot is
         // still perturbed 20% of the time.
         if (selectedShot.Algorithm == AIAlgorithms.CueBallReflection || selectedShot.Algorithm == AIAlgorithms.TargetBallReflection)
-            chance = chance + 0.20f;
+            chance = chance + Constants.AI.chanceToMissHardShot;
 
         if (chance > this.scoreChance)
         {

@@ -22,7 +22,7 @@ public class AssistArrow : Singleton<AssistArrow>
     {
         gameObject.transform.localScale = new Vector3(lenght, 0.1f , 0.15f);
         gameObject.transform.rotation = Quaternion.Euler(0, angle + 180, 0);
-        gameObject.transform.position = new Vector3(position.x, 1.35f, position.z);
+        gameObject.transform.position = new Vector3(position.x, Constants.Table.tableSurface, position.z);
     }
 
     /// <summary>

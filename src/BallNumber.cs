@@ -27,7 +27,7 @@ public class BallNumber : MonoBehaviour {
 
         // Ids 1 to 15 only, because the cue ball at index 0 has no number child; ballObjects must
         // hold at least 16 entries.
-        for (int i = 1; i < 16; i++)
+        for (int i = 1; i < Constants.Ball.maxBalls; i++)
         {
             balls[i].transform.FindChild(Constants.Tags.ballNumber).gameObject.SetActive(value);
         }

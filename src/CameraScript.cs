@@ -28,8 +28,8 @@ public class CameraScript : Singleton<CameraScript>
 
     public void SetDefaultPosition()
     {
-        longitude = 30.0f;
-        latitude = -90.0f;
+        longitude = Constants.Camera.defaultLongitude;
+        latitude = Constants.Camera.defaultLatitude;
         headsUpRadius = Constants.Camera.defaultRadius;
         perspectiveRadius = Constants.Camera.defaultRadius;
         SetHeadsUpView(false);
@@ -73,7 +73,7 @@ public class CameraScript : Singleton<CameraScript>
 
             // Back in perspective, the camera takes the cue's bearing turned by 180 and pitched 10
             // degrees higher, so it looks along the shot.
-            longitude = Singleton<Cue>.Instance.longitude + 10.0f;
+            longitude = Singleton<Cue>.Instance.longitude + Constants.Cue.underCameraAngle;
             latitude = Utility.ClampAngleDeg(Singleton<Cue>.Instance.latitude + 180.0f);
         }
     }
@@ -128,7 +128,7 @@ public class CameraScript : Singleton<CameraScript>
                 // Pixel length of one world unit on X, measured from the screen centre; top-down
                 // overlays depend on it.
                 worldToScreenOrto = Camera.main.WorldToScreenPoint(new Vector3(1.0f, 0.0f, 0.0f)).x - screenWidth / 2.0f;
-                position = new Vector3(0.0f, 5.0f, 0.0f);
+                position = new Vector3(0.0f, Constants.Camera.headsUpHeigh, 0.0f);
                 transform.rotation = Quaternion.Euler(90.0f, 0.0f, 0.0f);
                 transform.position = position;
             }

@@ -25,7 +25,7 @@ public class Cue : Singleton<Cue> {
 		if(Vector3.Cross(cueDirection, Vector3.back).y>0) {
 			latitude=-latitude;
 		}
-		longitude = AdjustCueElevation(Mathf.Clamp(-cueDirection.y, 2, 90));
+		longitude = AdjustCueElevation(Mathf.Clamp(-cueDirection.y, Constants.Cue.minElevation, Constants.Cue.maxElevation));
 		rotation = Quaternion.Euler(-longitude, latitude, 0);
 	}
 	
@@ -33,7 +33,7 @@ public class Cue : Singleton<Cue> {
 		// The cue sits 10 degrees lower than the camera and on the opposite side (latitude + 180,
 		// wrapped).
 		latitude = Utility.ClampAngleDeg(Singleton<CameraScript>.Instance.latitude + 180);
-		longitude = AdjustCueElevation(Mathf.Clamp(Singleton<CameraScript>.Instance.longitude - 10, 2, 90));
+		longitude = AdjustCueElevation(Mathf.Clamp(Singleton<CameraScript>.Instance.longitude - Constants.Cue.underCameraAngle, Constants.Cue.minElevation, Constants.Cue.maxElevation));
 		rotation = Quaternion.Euler(-longitude, latitude, 0);
 	}
 	
@@ -43,36 +43,36 @@ public class Cue : Singleton<Cue> {
 		Vector3 screenPoint = Singleton<Controller>.Instance.pointerPosition;
 		// The angle of the pointer around the aim point on screen, in the same convention as
 		// latitude.
-		float latitude2 = Mathf.Rad2Deg * (Mathf.Atan2(pointAtScreenPosition.y - screenPoint.y, screenPoint.x - pointAtScreenPosition.x) + Mathf.PI/2);
+		float pointerLatitude = Mathf.Rad2Deg * (Mathf.Atan2(pointAtScreenPosition.y - screenPoint.y, screenPoint.x - pointAtScreenPosition.x) + Mathf.PI/2);
 		// The horizontal share of the cue at this elevation. Example: 60 degrees gives 0.5, so the
 		// grab zone on screen is halved.
 		float radius = Mathf.Cos(longitude*Mathf.Deg2Rad);
 		
 		//"realT" to "orto" is the scaling factor of the camera. Orto > 1 camera away > objects are SMALLER on screen.
-		float ballCircumf = 2.9f * Singleton<CameraScript>.Instance.worldToScreenOrto * radius;		//atm neglecting ball size (+0.1 for example)
+		float cueScreenLenght = Constants.Cue.lenght * Singleton<CameraScript>.Instance.worldToScreenOrto * radius;		//atm neglecting ball size (+0.1 for example)
 		
 		//distance between mouse position and pointAt projection on screen
-		float dist2 = Mathf.Sqrt(Mathf.Pow(pointAtScreenPosition.y - screenPoint.y, 2) + Mathf.Pow(pointAtScreenPosition.x - screenPoint.x, 2));
-		latitude2 = Utility.ClampAngleDeg(latitude2);
+		float pointerDistance = Mathf.Sqrt(Mathf.Pow(pointAtScreenPosition.y - screenPoint.y, 2) + Mathf.Pow(pointAtScreenPosition.x - screenPoint.x, 2));
+		pointerLatitude = Utility.ClampAngleDeg(pointerLatitude);
 
 		if(Singleton<Controller>.Instance.pointerHold) {
 			//if first press, check whether the condition is fulfilled
-			if(cuePicked || (Mathf.Abs(latitude-latitude2)<10 && dist2<ballCircumf)) {
+			if(cuePicked || (Mathf.Abs(latitude-pointerLatitude)<Constants.Controller.pickerAngle && pointerDistance<cueScreenLenght)) {
 				if(!cuePicked) {
 					// The grab distance is scaled to the flat-cue length, and elevation is
 					// acos(dist/length) from then on. Example: a grab at 50 px with 60 degrees
 					// gives 100, so 50 px keeps 60 degrees and 100 px lays it flat.
-					cuePickingLenght = dist2/radius;
+					cuePickingLenght = pointerDistance/radius;
 				}
 				cuePicked = true;
-				latitude = latitude2;
+				latitude = pointerLatitude;
 				
-				if(dist2>cuePickingLenght)
+				if(pointerDistance>cuePickingLenght)
 					longitude = 0;
 				else
-					longitude = Mathf.Clamp(Mathf.Acos(dist2/cuePickingLenght)*Mathf.Rad2Deg, 0, 80);
+					longitude = Mathf.Clamp(Mathf.Acos(pointerDistance/cuePickingLenght)*Mathf.Rad2Deg, 0, 80);
 					// This runs after either branch, so the elevation never drops below 2 degrees.
-					longitude = AdjustCueElevation(Mathf.Clamp(longitude, 2, 90));
+					longitude = AdjustCueElevation(Mathf.Clamp(longitude, Constants.Cue.minElevation, Constants.Cue.maxElevation));
 				rotation = Quaternion.Euler(-longitude, latitude, 0);
 			}
 		}
@@ -148,15 +148,15 @@ public class Cue : Singleton<Cue> {
 	/// gives z 0.
 	/// </summary>
 	public void SetCueAdjustment(Vector2 adjustment) {
-		adjustment.x *= 0.05f;
-		adjustment.y *= 0.05f;
-		float defaultAdjustment = 0.075f;
+		adjustment.x *= Constants.Cue.adjustmentScreenMultiplier;
+		adjustment.y *= Constants.Cue.adjustmentScreenMultiplier;
+		float defaultAdjustment = Constants.Ball.meshRadius;
 		float absX = Mathf.Abs(adjustment.x);
 		float absY = Mathf.Abs(adjustment.y);
 		if(absX<0.000001f && absY<0.000001f) {
-			defaultAdjustment -= 0.075f;
+			defaultAdjustment -= Constants.Ball.meshRadius;
 		} else {
-			defaultAdjustment -= Mathf.Sqrt(0.075f*0.075f + adjustment.x*adjustment.x + adjustment.y*adjustment.y);
+			defaultAdjustment -= Mathf.Sqrt(Constants.Ball.meshRadius*Constants.Ball.meshRadius + adjustment.x*adjustment.x + adjustment.y*adjustment.y);
 		}
 		cueAdjustment = new Vector3(-adjustment.x, adjustment.y, defaultAdjustment);
 	}
@@ -185,7 +185,7 @@ public class Cue : Singleton<Cue> {
 			cuePower = cueShotAnimation.GetTransform();
 		}
 		
-		Vector3 cuePosition = new Vector3(0, 0, cuePower+0.02f+0.075f);
+		Vector3 cuePosition = new Vector3(0, 0, cuePower+Constants.Cue.minDistanceFromBall+Constants.Ball.meshRadius);
 		cuePosition += cueAdjustment;
 		transform.rotation = rotation;
 		transform.position = rotation*cuePosition + pointAt;
