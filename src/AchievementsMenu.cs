@@ -8,7 +8,7 @@ public class AchievementData
         this.name = name;
         this.description = description;
         this.points = points;
-        icon = Resources.Load("Textures/Achievements/" + iconFileName, typeof(Texture)) as Texture;
+        icon = Resources.Load(Constants.Achievements.iconsPath + iconFileName, typeof(Texture)) as Texture;
     }
 
     public string name;

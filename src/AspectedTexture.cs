@@ -8,15 +8,15 @@ public static class AspectedTexture
     /// </summary>
     public static Texture getAspected(this Texture tex)
     {
-        float modScreen = ((float)Screen.width / (float)Screen.height) * tex.height / tex.width;
+        float relativeAspect = ((float)Screen.width / Screen.height) * tex.height / tex.width;
         Texture2D result;
-        if (modScreen > 1)
+        if (relativeAspect > 1)
         {
-            result = new Texture2D(tex.width, (int)(tex.height * (1f / modScreen)));
+            result = new Texture2D(tex.width, (int)(tex.height * (1f / relativeAspect)));
         }
         else
         {
-            result = new Texture2D((int)(tex.width * modScreen), tex.height);
+            result = new Texture2D((int)(tex.width * relativeAspect), tex.height);
         }
         result.SetPixels(((Texture2D)tex).GetPixels((tex.width - result.width) / 2, (tex.height - result.height) / 2, result.width, result.height));
         result.Apply();

@@ -28,18 +28,18 @@ public class DetailsManager : Singleton<DetailsManager> {
 	/// </summary>
 	public void SetHighDetailsEnabled(bool value) {
 		//for each ball find the Sphere model (GameObject Sphere) and adjust material's properties
-		System.Action<GameObject,bool> adjustObject = delegate(GameObject gameObject, bool adjustProperties) {
+		System.Action<GameObject,bool> adjustObject = delegate(GameObject target, bool adjustProperties) {
 			// Renderer.materials gives this renderer's own material instances, so the shared
 			// material assets are not changed.
-			for(int i = 0; i<gameObject.GetComponent<Renderer>().materials.Length; ++i) {
+			for(int i = 0; i<target.GetComponent<Renderer>().materials.Length; ++i) {
 				if(adjustProperties) {
-					gameObject.GetComponent<Renderer>().materials[i].SetFloat("_Shininess", shininess);
-					gameObject.GetComponent<Renderer>().materials[i].SetFloat("_ReflectCoefficient", reflectionCoefficient);
-					gameObject.GetComponent<Renderer>().materials[i].SetFloat("_Diffusion", diffusion);
+					target.GetComponent<Renderer>().materials[i].SetFloat("_Shininess", shininess);
+					target.GetComponent<Renderer>().materials[i].SetFloat("_ReflectCoefficient", reflectionCoefficient);
+					target.GetComponent<Renderer>().materials[i].SetFloat("_Diffusion", diffusion);
 				}
 				
-				if(gameObject.GetComponent<Renderer>().materials[i].HasProperty("_Cube")) {
-					gameObject.GetComponent<Renderer>().materials[i].SetTexture("_Cube", cubeMap);
+				if(target.GetComponent<Renderer>().materials[i].HasProperty("_Cube")) {
+					target.GetComponent<Renderer>().materials[i].SetTexture("_Cube", cubeMap);
 				}
 			}
 		};
@@ -55,7 +55,7 @@ public class DetailsManager : Singleton<DetailsManager> {
 			 // The temporary camera is hidden from the hierarchy and scene saves, and it is
 			 // destroyed right after rendering.
 			 cubeCamGo.hideFlags = HideFlags.HideAndDontSave;
-			 cubeCamGo.transform.position = new Vector3(0, 1.42f, 0);
+			 cubeCamGo.transform.position = new Vector3(0, Constants.Table.height, 0);
 			 cubeCamGo.transform.rotation = Quaternion.identity;
 			 cubeCamGo.GetComponent<Camera>().clearFlags = CameraClearFlags.Skybox;
 			 // The reflection is rendered once, so objects on the "Dynamic" layer are left out of

@@ -142,9 +142,9 @@ public class GameMenu : Singleton<GameMenu>
         playerNameAnimation.Start(1.5f, 1.5f, 2, LoopPass.RepeatBackAndForth, Interpolation.Squared);
     }
 
-    public void setShootButtonColor(float f)
+    public void setShootButtonColor(float shotPower)
     {
-        holdButton.GetComponent<Image>().color = Color.Lerp(buttonStart, buttonEnd, f);
+        holdButton.GetComponent<Image>().color = Color.Lerp(buttonStart, buttonEnd, shotPower);
     }
 
     public void ResetWindows()
@@ -156,10 +156,7 @@ public class GameMenu : Singleton<GameMenu>
 
     public bool IsShowingDialog()
     {
-        var flag = true;
-        // == binds tighter than ||, so this reads as showGameOver || showBallAdjustment ||
-        // showPaused.
-        return showGameOver || showBallAdjustment || showPaused == flag;
+        return showGameOver || showBallAdjustment || showPaused;
     }
 
     private void OnGUI()
@@ -180,7 +177,7 @@ public class GameMenu : Singleton<GameMenu>
         {
             // When the active actor is not the player, the adjust button is drawn dimmed and its
             // click is ignored, and the shot button is disabled.
-            GUI.color = userInterface.darkTransparentColor25;
+            GUI.color = userInterface.translucentColor20;
             holdButton.interactable = false;
             GUI.Button(gridManager.adjustButton, adjustButtonTexture);
             GUI.color = userInterface.defaultColor;
@@ -300,8 +297,7 @@ public class GameMenu : Singleton<GameMenu>
         if (timeleft <= 0.0)
         {
             float fps = accum / frames;
-            var format = System.String.Format("{0:F2} FPS ", fps);
-            fpsText = format;
+            fpsText = System.String.Format("{0:F2} FPS ", fps);
             timeleft = updateInterval;
             accum = 0.0f;
             frames = 0;
@@ -310,7 +306,7 @@ public class GameMenu : Singleton<GameMenu>
 
     private void DrawDarkBackground()
     {
-        GUI.color = userInterface.darkTransparentColor50;
+        GUI.color = userInterface.translucentColor75;
         GUI.DrawTexture(gridManager.fullScreen, userInterface.blackTexture);
         GUI.color = userInterface.defaultColor;
     }
@@ -380,26 +376,26 @@ public class GameMenu : Singleton<GameMenu>
         ballAdjustmentAnimationY.Stop();
         // Touches more than 5 units from the centre are ignored; those between 4 and 5 snap to the
         // 4-unit rim, so the reachable range is a disc of radius 4.
-        float num = 5 * gridManager.screenUnit;
-        Vector2 vector = new Vector2(screenPos.x - gridManager.adjustBallScreenCenter.x, screenPos.y - gridManager.adjustBallScreenCenter.y);
-        if (vector.x * vector.x + vector.y * vector.y > num * num)
+        float maxTouchDistance = 5 * gridManager.screenUnit;
+        Vector2 offset = new Vector2(screenPos.x - gridManager.adjustBallScreenCenter.x, screenPos.y - gridManager.adjustBallScreenCenter.y);
+        if (offset.x * offset.x + offset.y * offset.y > maxTouchDistance * maxTouchDistance)
         {
             return;
         }
-        if (vector.magnitude > 4 * gridManager.screenUnit)
+        if (offset.magnitude > 4 * gridManager.screenUnit)
         {
-            vector.Normalize();
-            vector = vector * 4f * gridManager.screenUnit;
+            offset.Normalize();
+            offset = offset * 4f * gridManager.screenUnit;
         }
         // Maps the offset to -50..50 per axis, y flipped. Example: unit 40, offset (80, -160)
         // gives (25, 50).
-        ballAdjustmentForShot = new Vector2(50f * vector.x / (4 * gridManager.screenUnit), -50f * vector.y / (4 * gridManager.screenUnit));
-        cue.SetCueAdjustment(new Vector2(vector.x / (4 * gridManager.screenUnit), vector.y / (4 * gridManager.screenUnit)));
+        ballAdjustmentForShot = new Vector2(50f * offset.x / (4 * gridManager.screenUnit), -50f * offset.y / (4 * gridManager.screenUnit));
+        cue.SetCueAdjustment(new Vector2(offset.x / (4 * gridManager.screenUnit), offset.y / (4 * gridManager.screenUnit)));
         // Animates from the current settled offset to the new one over 0.5 s; on finish the delta
         // is added so ballAdjustment ends at the target. Stopping early skips that addition,
         // keeping the old value.
-        ballAdjustmentAnimationX.Start(0.5f, vector.x - ballAdjustment.x, 2, LoopPass.Once, Interpolation.Smoothstep);
-        ballAdjustmentAnimationY.Start(0.5f, vector.y - ballAdjustment.y, 2, LoopPass.Once, Interpolation.Smoothstep);
+        ballAdjustmentAnimationX.Start(0.5f, offset.x - ballAdjustment.x, 2, LoopPass.Once, Interpolation.Smoothstep);
+        ballAdjustmentAnimationY.Start(0.5f, offset.y - ballAdjustment.y, 2, LoopPass.Once, Interpolation.Smoothstep);
         ballAdjustmentAnimationX.invokeWhenFinished = delegate
         {
             ballAdjustment.x += ballAdjustmentAnimationX.GetTransform();

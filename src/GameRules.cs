@@ -83,10 +83,10 @@ public class GameRules {
 
         // Numbers below 8 are counted as full balls and numbers above 8 as half balls in the rest
         // of this class.
-        List<int> halfBallNumbers = new List<int>(new int[] { 1,2,3,4,5,6,7});
-        List<int> fullBallNumbers = new List<int>(new int[] { 9,10,11,12,13,14,15});
-        Utility.Shuffle(halfBallNumbers);
+        List<int> fullBallNumbers = new List<int>(new int[] { 1,2,3,4,5,6,7});
+        List<int> halfBallNumbers = new List<int>(new int[] { 9,10,11,12,13,14,15});
         Utility.Shuffle(fullBallNumbers);
+        Utility.Shuffle(halfBallNumbers);
 
         // Arrange balls
         balls[0].position = new Vector3(Constants.Table.Positions.xPositionStart, Constants.Table.Positions.height, UnityEngine.Random.Range(0f, 0.001f));
@@ -96,29 +96,29 @@ public class GameRules {
         // The apex sits two ball spacings from the black at z 0; the small random offsets keep
         // balls from resting exactly in line so the break does not play out identically every
         // time.
-        balls[fullBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 0 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[halfBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 0 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
 
         // Each Pop takes one number from the shuffled lists, so every ball from 1 to 7 and 9 to 15
         // is placed exactly once over these fourteen lines; adding or removing a line would leave
         // a ball unplaced or empty a list.
-        balls[halfBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 1 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[fullBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 0 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 2 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[halfBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart - 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 3 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[fullBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 4 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[fullBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 1 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[halfBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 0 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 2 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[fullBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart - 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 3 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[halfBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 4 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
 
-        balls[halfBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -1 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[fullBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 0 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -2 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[halfBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart - 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -3 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[fullBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -4 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[fullBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -1 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[halfBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart + 0 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -2 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[fullBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart - 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -3 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[halfBallNumbers.Pop()].position = new Vector3(-Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -4 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
 
 
         // The back row mixes both lists, so the sides in the rack are random apart from the black
         // fixed at the centre.
-        balls[halfBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 2 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[fullBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 0 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[halfBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -2 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[fullBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -1 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
-        balls[halfBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 1 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[fullBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 2 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[halfBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 0 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[fullBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 2 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -2 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[halfBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, -1 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
+        balls[fullBallNumbers.Pop()].position = new Vector3(- Constants.Table.Positions.xPositionStart - 1 * Constants.Table.ballDistances.x + UnityEngine.Random.Range(0f, 0.001f), Constants.Table.Positions.height, 1 * Constants.Table.ballDistances.y + UnityEngine.Random.Range(0f, 0.001f));
 
 
         // Arrange some properties
@@ -188,7 +188,7 @@ public class GameRules {
 
         // This is a middle of the round here, we are looking for a winner and a looser
         // So some shorthands do help
-        Action<int> PocketBall = delegate (int id) {
+        Action<int> RemoveScoredBall = delegate (int id) {
             physics.scoredBalls.RemoveAll(scoredBall => scoredBall.ballId == id);
         };
 
@@ -283,7 +283,7 @@ public class GameRules {
             if (openingShot) {
                 // On the break a pocketed black does not end the game; it is put back on its spot.
                 game.RepositionBall(new Vector3(-Constants.Table.Positions.xPositionStart, Constants.Table.Positions.height, 0 ), 0x08);
-                PocketBall(0x08);
+                RemoveScoredBall(0x08);
             }
             else {
                 // Do not let to lose in case of multiple bounces

@@ -55,8 +55,8 @@ public class Interface : Singleton<Interface> {
     public Texture tournamentSelectTexture;
 
     public Color defaultColor;
-    public Color darkTransparentColor50;
-    public Color darkTransparentColor25;
+    public Color translucentColor75;
+    public Color translucentColor20;
 
     private bool uiStateUpdated = false;
 
@@ -107,10 +107,9 @@ public class Interface : Singleton<Interface> {
         // Overwrites whatever colours were set in the inspector, so those fields have no effect
         // once Start runs.
         defaultColor = new Color(1f, 1f, 1f, 1f);
-        // Despite the name, this is white at 75% alpha, used to dim the background behind the
-        // message box.
-        darkTransparentColor50 = new Color(1f, 1f, 1f, 0.75f);
-        darkTransparentColor25 = new Color(1f, 1f, 1f, 0.2f);
+        // Used to dim the background behind the message box.
+        translucentColor75 = new Color(1f, 1f, 1f, 0.75f);
+        translucentColor20 = new Color(1f, 1f, 1f, 0.2f);
         
         gameMenu = Singleton<GameMenu>.Instance;
         gridManager = Singleton<GridManager>.Instance;
@@ -343,7 +342,7 @@ public class Interface : Singleton<Interface> {
     {
         if (messageBox.IsVisible())
         {
-            GUI.color = darkTransparentColor50;
+            GUI.color = translucentColor75;
             GUI.DrawTexture(gridManager.fullScreen, backTexture);
             GUI.color = defaultColor;
 

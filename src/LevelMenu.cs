@@ -82,9 +82,9 @@ public class LevelMenu : Singleton<LevelMenu> {
 		{
 			// Relies on the dictionary's enumeration order matching level progress: the index, not
 			// the key, is compared with highLevel.
-			bool enabled = (levelId <= Singleton<Game>.Instance.playerProfiles.GetSelectedProfile().highLevel);
+			bool unlocked = (levelId <= Singleton<Game>.Instance.playerProfiles.GetSelectedProfile().highLevel);
 			
-			if(!enabled) {
+			if(!unlocked) {
 				// Disabled rows are drawn the same way but greyed out, using a box instead of a
 				// button.
 				GUI.enabled = false;

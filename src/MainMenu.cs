@@ -18,7 +18,7 @@ public class MainMenu : Singleton<MainMenu>
 	Rect quickShotButton;
 	Rect tournamentButton;
 	Rect multiplayerButton;
-	Rect randkingButton;
+	Rect rankingButton;
 
 	Rect playerNameLabel;
 	Rect playerMoneyLabel;
@@ -80,7 +80,7 @@ public class MainMenu : Singleton<MainMenu>
 		quickShotButton = gridManager.CalculateRect(12, 3, 7, -2.5f, HorizontalAlignment.Left,VerticalAlignment.Center);
 		tournamentButton = gridManager.CalculateRect(12, 3, 7, 0, HorizontalAlignment.Left,VerticalAlignment.Center);
 		multiplayerButton = gridManager.CalculateRect(12, 3, 7, 2.5f, HorizontalAlignment.Left, VerticalAlignment.Center);
-		randkingButton = gridManager.CalculateRect(12, 3, 7, 5, HorizontalAlignment.Left, VerticalAlignment.Center);
+		rankingButton = gridManager.CalculateRect(12, 3, 7, 5, HorizontalAlignment.Left, VerticalAlignment.Center);
 	}
 
 	// Use this for initialization
@@ -152,8 +152,8 @@ public class MainMenu : Singleton<MainMenu>
 		// multiplayer
 		GUI.Button(multiplayerButton, string.Empty, buttonMultiplayerDis);		
 		
-		// randking
-		if(GUI.Button(randkingButton, string.Empty, buttonRanking)) {
+		// ranking
+		if(GUI.Button(rankingButton, string.Empty, buttonRanking)) {
 			userInterface.SetUIState(UIState.RankingMenu);
 		}
 		

@@ -17,8 +17,8 @@ public class ProfilesMenu : Singleton<ProfilesMenu>
 	/// <summary>
 	/// The fixed size of 8 must match the loops below and the number of player profiles available.
 	/// </summary>
-	private Rect[] profilesRect = new Rect[8];
-	private EditBox[] profilesEdit = new EditBox[8];
+	private Rect[] profilesRect = new Rect[Constants.PlayerData.maxPlayerProfiles];
+	private EditBox[] profilesEdit = new EditBox[Constants.PlayerData.maxPlayerProfiles];
 
     public GameObject keyboard;
     private Rect titleLabel;
@@ -41,7 +41,7 @@ public class ProfilesMenu : Singleton<ProfilesMenu>
 
         // Rebuilt on every size change, so EditBox objects and their handlers are recreated and
         // any edit in progress is lost.
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.PlayerData.maxPlayerProfiles; i++)
         {
             // spaceBetweenStrings
             if(screenOrientation == ScreenOrientation.Portrait) {
@@ -56,7 +56,7 @@ public class ProfilesMenu : Singleton<ProfilesMenu>
             (
                 profilesRect[i],
                 "You",
-                25,
+                Constants.PlayerData.maxPlayerNameLenght,
                 newProfileStyle,
                 editProfileStyle,
                 deleteProfileStyle,
@@ -110,7 +110,7 @@ public class ProfilesMenu : Singleton<ProfilesMenu>
 	}
 	
 	private void StopEditProfiles() {
-		for (int i = 0; i < 8; i++) {
+		for (int i = 0; i < Constants.PlayerData.maxPlayerProfiles; i++) {
 			profilesEdit[i].RemoveFocus();
 		}
 	}
@@ -135,7 +135,7 @@ public class ProfilesMenu : Singleton<ProfilesMenu>
             // tap is handled once and not behind the dialog.
             if (Event.current.type == EventType.Repaint && !userInterface.messageBox.IsVisible())
             {
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < Constants.PlayerData.maxPlayerProfiles; i++)
                 {
                     if (profilesRect[i].Contains(userInterface.GetScreenPointerPosition()))
                     {
@@ -156,7 +156,7 @@ public class ProfilesMenu : Singleton<ProfilesMenu>
             }
 		}
 
-		for (int i = 0; i < 8; i++) {
+		for (int i = 0; i < Constants.PlayerData.maxPlayerProfiles; i++) {
 			profilesEdit[i].Draw(selectedGrid == i ? selectedProfileStyle : profileStyle, profileStyle);
 		}
 		// Updated after drawing, so a second tap on the same slot in a later frame starts editing.

@@ -42,15 +42,14 @@ public class RankingMenu : Singleton<RankingMenu>
 			playerScoresList.Add(new KeyValuePair<string, int>("TestName", Random.Range(1000, 10000)));
 		}
 
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.PlayerData.maxPlayerProfiles; i++)
 		{
 			PlayerData player = Game.Instance.playerProfiles.GetPlayerProfile(i);
 			playerScoresList.Add(new KeyValuePair<string, int>(player.playerName, player.money));
 		}
 
-		// Parameters are swapped so the comparison runs on the second against the first, which
-		// sorts scores from highest to lowest.
-		playerScoresList.Sort((right, left) => left.Value.CompareTo(right.Value));
+		// Comparing the second against the first sorts scores from highest to lowest.
+		playerScoresList.Sort((first, second) => second.Value.CompareTo(first.Value));
 
 		// Matched by name, so the first row sharing the selected profile's name is the one
 		// highlighted; -1 when no name matches.

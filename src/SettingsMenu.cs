@@ -19,7 +19,7 @@ public class SettingsMenu : Singleton<SettingsMenu>
 		titleLabel = gridManager.CalculateRect(10, 3, 0, 2.5f, HorizontalAlignment.Center, VerticalAlignment.Top);
 		backButton = gridManager.CalculateRect(2, 2, 0, -2f, HorizontalAlignment.Center, VerticalAlignment.Bottom);
 
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < Constants.PlayerData.Settings.maxSettings; i++)
 		{
 			settingsLabels[i] = gridManager.CalculateRect(6, 3, -4, -4 + i * 2, HorizontalAlignment.Center, VerticalAlignment.Center);
 			settingsControls[i] = gridManager.CalculateRect(8, 1, 3, -4 + i * 2, HorizontalAlignment.Center, VerticalAlignment.Center);
@@ -36,8 +36,8 @@ public class SettingsMenu : Singleton<SettingsMenu>
 		gridManager = GridManager.Instance;
 		userInterface = Interface.Instance;
 
-		settingsLabels = new Rect[5];
-		settingsControls = new Rect[5];
+		settingsLabels = new Rect[Constants.PlayerData.Settings.maxSettings];
+		settingsControls = new Rect[Constants.PlayerData.Settings.maxSettings];
 	}
 
 	void OnGUI()

@@ -140,7 +140,7 @@ public class Tournament
 
     private bool SimulateMatch(TournamentMatch tournamentMatch)
     {
-        return (UnityEngine.Random.Range(0, 2) == 0) ? true : false;
+        return UnityEngine.Random.Range(0, 2) == 0;
     }
 
     public void UpdateMatchResult(TournamentMatch tournamentMatch, bool firstPlayerWon)
