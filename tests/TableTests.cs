@@ -60,7 +60,7 @@ public class TableTests : GameTest
         Assert.True((expected - actual).magnitude < tolerance, $"expected ({expected.x:0.0000}, {expected.z:0.0000}), got ({actual.x:0.0000}, {actual.z:0.0000})");
     }
 
-    // ---- Physics (issue 4) ----
+    // ---- Physics ----
 
     [Fact]
     public void ABallShotStraightIntoAPocketDropsThereAndEverythingComesToRest()
@@ -106,7 +106,7 @@ public class TableTests : GameTest
         Assert.True(before - after > 2f * (earlier - before), $"before {before}, after {after}, a frame of rolling {earlier - before}");
     }
 
-    // ---- Controller (issue 5) ----
+    // ---- Controller ----
 
     [Fact]
     public void HoldingTheShotSquareSendsTheCueBallAlongTheCueFasterForALongerHold()
@@ -168,7 +168,7 @@ public class TableTests : GameTest
         Assert.NotNull(Scene.Find("buttonQuick"));
     }
 
-    // ---- Computer (issue 6) ----
+    // ---- Computer ----
 
     void GiveTheTurnToTheComputer()
     {
@@ -216,7 +216,7 @@ public class TableTests : GameTest
         Assert.True(Vector3.Angle(Flat(B(6).position - w), Flat(B(0).velocity)) < 6f);
     }
 
-    // ---- Profiles and continue (issue 7) ----
+    // ---- Profiles and continue ----
 
     [Fact]
     public void ProfilesSavedAndLoadedAgainKeepTheirFieldsTheSelectedSlotAndTheSavedGame()
